@@ -1,0 +1,20 @@
+using UnityEngine;
+using ESUtilities;
+
+/// <summary>
+/// Marks whether the grill slot is taken.
+/// </summary>
+public class BurgerGameGrill : MonoBehaviour
+{
+	public bool occupied;
+
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}
