@@ -1,4 +1,4 @@
-using ESUtilities;
+using static ESUtilities;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

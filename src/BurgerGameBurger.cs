@@ -1,4 +1,4 @@
-using ESUtilities;
+using static ESUtilities;
 using UnityEngine;
 
 /// <summary>

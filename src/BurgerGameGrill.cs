@@ -1,5 +1,5 @@
 using UnityEngine;
-using ESUtilities;
+using static ESUtilities;
 
 /// <summary>
 /// Marks whether the grill slot is taken.

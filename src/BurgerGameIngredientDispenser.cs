@@ -1,5 +1,5 @@
 using UnityEngine;
-using ESUtilities;
+using static ESUtilities;
 
 /// <summary>
 /// Hands out one ingredient at a time from shared stock, spawning a new one once the last has been

@@ -33,13 +33,14 @@ public class ESUtilities
     /// </summary>
     /// <typeparam name="T">The desired type of object to find in the scene.</typeparam>
     /// <param name="suppressWarning">Optional suppress warning bool, default is false.</param>
+    /// <param name="activeOnly">With false, objects that are inactive in the scene are found too.</param>
     /// <returns>A (not so) random object of the desired type, if it exists in scene. Returns null
     /// if not found.</returns>
-    public static T GetObjectOfType<T>(bool suppressWarning = false) where T : UnityEngine.Object
+    public static T GetObjectOfType<T>(bool suppressWarning = false, bool activeOnly = true) where T : UnityEngine.Object
     {
         // Unity skips inactive objects here, and with several matches which one is returned is not
         // specified.
-        T obj = UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+        T obj = (activeOnly ? UnityEngine.Object.FindObjectOfType(typeof(T)) : UnityEngine.Object.FindObjectsOfType(typeof(T), true).FirstOrDefault()) as T;
 
         // Unity's overloaded equality also treats destroyed objects as null.
         if (obj == null && suppressWarning == false)

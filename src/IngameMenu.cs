@@ -78,8 +78,8 @@ public class IngameMenu : MonoBehaviour {
 	protected virtual void Start () {
 		// Both lookups are used unguarded in Update and OnGUI, so the scene is expected to contain
 		// a GameController and a HighScoreManager.
-		gameController = FenvoLix.GetObjectOfType<GameController>(false);
-		highScoreManager = FenvoLix.GetObjectOfType<HighScoreManager>(false);
+		gameController = ESUtilities.GetObjectOfType<GameController>(false);
+		highScoreManager = ESUtilities.GetObjectOfType<HighScoreManager>(false);
 		// The last confirmed name is remembered under its own PlayerPrefs key and falls back to
 		// "Name".
 		playerName = PlayerPrefs.GetString(playerNameId, "Name");
@@ -140,7 +140,7 @@ public class IngameMenu : MonoBehaviour {
 					SetPaused(true);
 					gameController.SetPaused(true);
 				}
-				FenvoLix.GetObjectOfType<AudioController>(false).PlaySound(menuButtonSound, menuButtonVolume);
+				ESUtilities.GetObjectOfType<AudioController>(false).PlaySound(menuButtonSound, menuButtonVolume);
 			}
 			else {
 				OnQuitMenuDeny();
@@ -178,7 +178,7 @@ public class IngameMenu : MonoBehaviour {
 				SetPaused(true);
 				gameController.SetPaused(true);
 			}
-			FenvoLix.GetObjectOfType<AudioController>(false).PlaySound(menuButtonSound, menuButtonVolume);
+			ESUtilities.GetObjectOfType<AudioController>(false).PlaySound(menuButtonSound, menuButtonVolume);
 		}
 		// game over menu
 		if (gameController && gameController.IsGameOver(false)) {

@@ -26,7 +26,7 @@ public class IngameMenuMP : IngameMenu {
 	// Use this for initialization
 	protected override void Start () {
 		base.Start();
-		scoreManager = FenvoLix.GetObjectOfType<ScoreManager>(false);
+		scoreManager = ESUtilities.GetObjectOfType<ScoreManager>(false);
 
 		// Each anchor must have a TextMesh among its children, or later calls fail.
 		winningPlayerText = winningPlayerAnchor.GetComponentInChildren<TextMesh>();
@@ -68,7 +68,7 @@ public class IngameMenuMP : IngameMenu {
 			scoreManager.SetTextEnabled(false);
 			// The timer display is optional, so it is looked up each frame and only hidden when
 			// found.
-			TimeRemaining remainingTime = FenvoLix.GetObjectOfType<TimeRemaining>(true);
+			TimeRemaining remainingTime = ESUtilities.GetObjectOfType<TimeRemaining>(true);
 			if (remainingTime) {
 				remainingTime.SetTextEnabled(false);
 			}

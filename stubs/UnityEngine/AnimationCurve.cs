@@ -1,0 +1,89 @@
+// Engine stand-in: AnimationCurve and Keyframe, written for the game scripts in src/.
+namespace UnityEngine
+{
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+		public float inTangent;
+		public float outTangent;
+
+		public Keyframe(float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+			inTangent = 0f;
+			outTangent = 0f;
+		}
+
+		public Keyframe(float time, float value, float inTangent, float outTangent)
+		{
+			this.time = time;
+			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
+		}
+	}
+
+	public class AnimationCurve
+	{
+		Keyframe[] m_Keys;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
+
+		public Keyframe[] keys
+		{
+			get { return (Keyframe[])m_Keys.Clone(); }
+			set
+			{
+				Keyframe[] copy = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+				for (int i = 1; i < copy.Length; i++)
+				{
+					Keyframe k = copy[i];
+					int j = i - 1;
+					while (j >= 0 && copy[j].time > k.time)
+					{
+						copy[j + 1] = copy[j];
+						j--;
+					}
+					copy[j + 1] = k;
+				}
+				m_Keys = copy;
+			}
+		}
+
+		public int length { get { return m_Keys.Length; } }
+
+		public float Evaluate(float time)
+		{
+			int n = m_Keys.Length;
+			if (n == 0)
+				return 0f;
+			if (n == 1 || time <= m_Keys[0].time)
+				return m_Keys[0].value;
+			if (time >= m_Keys[n - 1].time)
+				return m_Keys[n - 1].value;
+			int i = 1;
+			while (i < n - 1 && time > m_Keys[i].time)
+				i++;
+			Keyframe k0 = m_Keys[i - 1];
+			Keyframe k1 = m_Keys[i];
+			float dt = k1.time - k0.time;
+			if (dt <= 0f)
+				return k1.value;
+			if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
+				return k0.value;
+			float s = (time - k0.time) / dt;
+			float s2 = s * s;
+			float s3 = s2 * s;
+			float h00 = 2f * s3 - 3f * s2 + 1f;
+			float h10 = s3 - 2f * s2 + s;
+			float h01 = -2f * s3 + 3f * s2;
+			float h11 = s3 - s2;
+			return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
+		}
+	}
+}

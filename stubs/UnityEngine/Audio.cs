@@ -1,0 +1,53 @@
+// Engine stand-in: audio is not played; sources, clips and the listener keep their state.
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; private set; }
+		public AudioClip(string name, float length)
+		{
+			this.name = name;
+			this.length = length;
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1;
+		public bool loop, playOnAwake = true;
+		public AudioClip lastPlayed;
+		float started = -1;
+
+		/// <summary>True from Play until Stop, or until a clip that doesn't loop has played through.</summary>
+		public bool isPlaying
+		{
+			get { return started >= 0 && (loop || clip == null || Time.realtimeSinceStartup - started < clip.length / Mathf.Abs(pitch)); }
+		}
+		public void Play()
+		{
+			started = Time.realtimeSinceStartup;
+			lastPlayed = clip;
+		}
+		public void Stop() { started = -1; }
+		public void Pause() { started = -1; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { lastPlayed = clip; }
+	}
+
+	public static class AudioListener
+	{
+		public static float volume = 1;
+	}
+
+	public class ParticleSystem : Component
+	{
+		public float duration = 1;
+		public bool loop;
+		float started = -1;
+
+		public bool isPlaying { get { return started >= 0 && (loop || Time.time - started < duration); } }
+		public void Play() { started = Time.time; }
+		public void Stop() { started = -1; }
+		public void Clear() { }
+	}
+}
