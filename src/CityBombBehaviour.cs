@@ -96,7 +96,6 @@ public class CityBombBehaviour : GenericGameBehaviour
 		health--;
 		if(health <= 0)
 		{
-			scoreManager.AddScore(scoreValue);
 			AddScore(scoreValue);
 			Deactivate();
 		}

@@ -32,6 +32,8 @@ public class CityBombSpawner : Spawner
 		Transform instance = base.SpawnPrefab();
 
 		var cityBomb = instance.GetComponent<CityBombBehaviour>();
+		// A bomb made here is never activated, so its countdown and appearing are started here.
+		cityBomb.Initialize();
 
 		if(multiplayer)
 		{

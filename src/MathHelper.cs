@@ -76,7 +76,8 @@ public static class MathHelper
 	}
 	
 	/// <summary>
-	/// Moves a point inside the area out to the area's nearest side; points outside are kept.
+	/// Moves a point inside the area, as seen from above (x and z), out to the area's nearest side
+	/// in x or z; points outside are kept, and y is left alone, so a flat area works too.
 	/// </summary>
 	public static Vector3 InverseClampInArea(Vector3 v, Transform area)
 	{
@@ -85,17 +86,13 @@ public static class MathHelper
 		Vector3 offset = v - centre;
 		// Distance to the nearer side on each axis, negative when outside on that axis.
 		Vector3 gap = half - Abs(offset);
-		if(gap.x < 0 || gap.y < 0 || gap.z < 0)
+		if(gap.x < 0 || gap.z < 0)
 		{
 			return v;
 		}
-		if(gap.x <= gap.y && gap.x <= gap.z)
+		if(gap.x <= gap.z)
 		{
 			v.x = centre.x + (offset.x < 0 ? -half.x : half.x);
-		}
-		else if(gap.y <= gap.z)
-		{
-			v.y = centre.y + (offset.y < 0 ? -half.y : half.y);
 		}
 		else
 		{

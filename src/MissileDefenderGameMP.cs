@@ -27,9 +27,8 @@ public class MissileDefenderGameMP : GameController
 			{
 				IngameMenuMP ingameMenu = ESUtilities.GetObjectOfType<IngameMenuMP>(false);
 				ingameMenu.isResultBasedOnScore = false;
-				// The ID recorded is the owner of the city that died. The menu decides from it how
-				// to show the result.
-				ingameMenu.winningPlayerID = city.playerID;
+				// The owner of the city that died loses, so the other player wins.
+				ingameMenu.winningPlayerID = 1 - city.playerID;
 
 				SetGameOver(true);
 			}
