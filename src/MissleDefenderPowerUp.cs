@@ -104,16 +104,16 @@ public class MissleDefenderPowerUp : GenericGameBehaviour
 
 		while(timePassed < slowRampUpTime)
 		{
-			// While paused, time scale 0 would make the division blow up, so the ramp just holds
-			// until play resumes.
+			// While paused (or after game over), time scale 0 would make the division blow up, so
+			// the ramp just holds, leaving time stopped, until play resumes.
 			if (Time.timeScale != 0.0f)
 			{
 				// Dividing by timeScale gives unscaled seconds, so the ramp takes slowRampUpTime
 				// real seconds however slow the game gets. For example, at scale 0.5 a 0.02 s
 				// delta counts as 0.04 s.
 				timePassed += Time.deltaTime / Time.timeScale;
+				Time.timeScale = Mathf.Lerp(1.0f, slowFactor, timePassed/slowRampUpTime);
 			}
-			Time.timeScale = Mathf.Lerp(1.0f, slowFactor, timePassed/slowRampUpTime);
 			yield return null;
 		}
 
@@ -131,8 +131,8 @@ public class MissleDefenderPowerUp : GenericGameBehaviour
 			if (Time.timeScale != 0.0f)
 			{
 				timePassed += Time.deltaTime / Time.timeScale;
+				Time.timeScale = Mathf.Lerp(slowFactor, 1.0f, timePassed/slowRampDownTime);
 			}
-			Time.timeScale = Mathf.Lerp(slowFactor, 1.0f, timePassed/slowRampDownTime);
 			yield return null;
 		}
 

@@ -78,6 +78,7 @@ public class RocketBehaviour : GenericGameBehaviour
 			direction.Normalize();
 
 			targetOrientation = Quaternion.LookRotation(direction);
+			slerpTime = 0.0f;
 
 			//Lerp between the starting and target velocity
 			velocity = Mathf.Lerp(velocityBeginGame, velocityEndGame, GetGameProgress());
@@ -121,8 +122,6 @@ public class RocketBehaviour : GenericGameBehaviour
 
 		// Interpolate between the starting and target direction
 		slerpTime += Time.deltaTime * rotationSpeed;
-		// slerpTime only ever grows and is never reset here, so a reused rocket may skip its
-		// opening curve.
 		slerpTime = Mathf.Clamp(slerpTime, 0.0f, 1.0f);
 		Quaternion beginOrientation = Quaternion.Slerp(startOrientation, targetOrientation, slerpTime);
 

@@ -27,6 +27,8 @@ public class MissileTests
 		Host.Click(new Vector3(400, 300, 0));
 	}
 
+	static void Pause() { Host.keys.Add(KeyCode.P); Host.Step(); Host.keys.Remove(KeyCode.P); Host.Step(); }
+
 	static bool StepUntil(Func<bool> done, float seconds = 20)
 	{
 		for (int i = 0; i < seconds * 60 && !done(); i++) Host.Step();
@@ -88,6 +90,20 @@ public class MissileTests
 	}
 
 	[Fact]
+	public void ARocketTheCacheSendsAgainCurvesInFromANewHeadingToo()
+	{
+		Start(MissileLevel.BuildMP, null, () => MissileLevel.cityHealth = 3);
+		RocketBehaviour rocket = null;
+		Assert.True(StepUntil(() => (rocket = Active<RocketBehaviour>().FirstOrDefault()) != null, 1));
+		Assert.True(StepUntil(() => !rocket.gameObject.active, 6));
+		Assert.True(StepUntil(() => rocket.gameObject.active, 2));
+		Host.Step();
+		Vector3 straight = GameObject.FindGameObjectWithTag(rocket.targetName).transform.position - rocket.transform.position;
+		Assert.True(Quaternion.Angle(rocket.transform.rotation, Quaternion.LookRotation(straight)) > 1);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void AnInsideSpawnIsMovedOutOfTheNoSpawnAreaOnTheScreenPlane()
 	{
 		Start(MissileLevel.Build, null, () => { MissileLevel.noSpawnArea = true; MissileLevel.speed = 0; MissileLevel.rockets = 8; });
@@ -114,13 +130,17 @@ public class MissileTests
 	}
 
 	[Fact]
-	public void TheSlowDownPowerUpRampsTimeDownAndBack()
+	public void TheSlowDownPowerUpRampsTimeDownAndBack_AndHoldsWhilePaused()
 	{
 		Start(MissileLevel.Build, null, () => MissileLevel.waveDelay = 100);
 		MissleDefenderPowerUp powerUp = Find<MissleDefenderPowerUp>();
 		powerUp.mode = MissleDefenderPowerUp.PowerUpMode.SlowDown;
 		Scene.ClickAt(powerUp.transform.position);
 		Assert.False(powerUp.childTransform.renderer.enabled);
+		Pause();
+		Host.Step(5);
+		Assert.Equal(0f, Time.timeScale);
+		Pause();
 		Host.Run(0.6f);
 		Assert.Equal(0.5f, Time.timeScale);
 		Host.Run(3);
