@@ -3,9 +3,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Every test drives the one static engine stand-in, so tests must not run side by side.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class MissileTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType(typeof(T)) as T; }
