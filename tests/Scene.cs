@@ -69,7 +69,8 @@ static class Scene
 
 	public static void ClickAt(Vector3 world) { Host.Click(OnScreen(world)); }
 
-	/// <summary>The parts every game level holds; returns the game controller.</summary>
+	/// <summary>The parts every game level holds; returns the game controller. A ScoreManager, IngameMenu or
+	/// cursor subclass built before is kept.</summary>
 	public static T Shared<T>(string gameName = "Test") where T : GameController
 	{
 		GameObject cam = Make("Main Camera", null, new Vector3(0, 10, 0));
@@ -97,8 +98,8 @@ static class Scene
 			score.scoreText3D = Text("Score").transform;
 		}
 		Make("HighScoreManager").AddComponent<HighScoreManager>();
-		Menu<IngameMenu>();
-		Visual("Cursor").gameObject.AddComponent<CursorBehaviour>();
+		if (!UnityEngine.Object.FindObjectOfType(typeof(IngameMenu))) Menu<IngameMenu>();
+		if (!UnityEngine.Object.FindObjectOfType(typeof(CursorBehaviour))) Visual("Cursor").gameObject.AddComponent<CursorBehaviour>();
 		return controller;
 	}
 
