@@ -73,6 +73,8 @@ public class GolfTests
 		Assert.EndsWith(" 3", menu.gameOverText.text);
 		Scene.ClickAt(menu.confirmButton.transform.position);
 		Scene.ClickAt(menu.restartButton.transform.position);
+		Host.Step();
+		Assert.Equal("0", score.scoreText3D.GetComponent<TextMesh>().text);
 		Reach("Mini-golfTutorial");
 		Assert.Null(Find<GolfScoreManager>());
 		Assert.Equal(0, golf.currentCourse);
@@ -117,6 +119,9 @@ public class GolfTests
 		IngameMenuMP menu = Find<IngameMenuMP>();
 		Assert.Equal("Player 1 wins!", menu.winningPlayerAnchor.GetComponent<TextMesh>().text);
 		Assert.EndsWith("Player 1: 1\nPlayer 2: 2", menu.playerScoresAnchor.GetComponent<TextMesh>().text);
+		Scene.ClickAt(menu.restartButton.transform.position);
+		Reach("Mini-golfMPTutorial");
+		Assert.Null(Find<GolfScoreManager>());
 		Assert.Empty(Host.errors);
 	}
 
