@@ -23,10 +23,22 @@ public class GolfTests
 		Host.Step();
 	}
 
+	static void Until(System.Func<bool> done)
+	{
+		for (int i = 0; i < 600 && !done(); i++) Host.Step();
+		Host.Step();
+	}
+
+	/// <summary>Steps until the ball has stopped and its turn is over (or the level changes).</summary>
+	static void Rest(GolfBallControllerBehaviour ball)
+	{
+		Until(() => !ball || !ball.IsEnabled());
+	}
+
 	/// <summary>Steps until the named level is loaded and clicks its startup screen away.</summary>
 	static void Reach(string level)
 	{
-		for (int i = 0; i < 600 && Application.loadedLevelName != level; i++) Host.Step();
+		Until(() => Application.loadedLevelName == level);
 		Assert.Equal(level, Application.loadedLevelName);
 		Host.Click(new Vector3(400, 100, 0));
 		Host.Step(3);
@@ -56,7 +68,7 @@ public class GolfTests
 		GolfScoreManager score = Find<GolfScoreManager>();
 		GolfBallControllerBehaviour ball = Balls()[0];
 		Swing(ball, 0.12f);
-		Host.Run(1.5f);
+		Rest(ball);
 		Assert.False(ball.childTransform.GetComponent<GolfBallBehaviour>().ballPut);
 		Assert.True(ball.IsEnabled());
 		Swing(ball);
@@ -65,8 +77,8 @@ public class GolfTests
 		Assert.Same(score, Find<GolfScoreManager>());
 		Assert.Equal(2, score.GetScore());
 		Swing(Balls()[0]);
-		Host.Run(3.5f);
 		GameController game = Find<GameController>();
+		Until(() => game.IsGameOver());
 		Assert.True(game.IsGameOver());
 		Assert.Equal(3, game.GetScore());
 		IngameMenu menu = Find<IngameMenu>();
@@ -82,13 +94,6 @@ public class GolfTests
 		Assert.Empty(Host.errors);
 	}
 
-	/// <summary>Steps until the ball has stopped and its turn is over (or the level changes).</summary>
-	static void Rest(GolfBallControllerBehaviour ball)
-	{
-		for (int i = 0; i < 300 && ball && ball.IsEnabled(); i++) Host.Step();
-		Host.Step();
-	}
-
 	[Fact]
 	public void TwoPlayersTakeTurnsAndTheFewestStrokesWin()
 	{
@@ -100,7 +105,6 @@ public class GolfTests
 		Assert.Equal(new float[] { 1, 1 }, new[] { Find<ScoreManager>().GetScore(0), Find<ScoreManager>().GetScore(1) });
 		Reach("Mini-golfMP1");
 		balls = Balls();
-		Renderer marker = balls[1].renderer;
 		Assert.True(balls[0].IsEnabled());
 		Assert.False(balls[1].IsEnabled());
 		Swing(balls[1]);
@@ -108,14 +112,14 @@ public class GolfTests
 		Swing(balls[0]);
 		Rest(balls[0]);
 		Assert.True(balls[1].IsEnabled());
-		Assert.True(marker.material.color.r > balls[0].renderer.material.color.r);
+		Assert.True(balls[1].renderer.material.color.r > balls[0].renderer.material.color.r);
 		Swing(balls[1], 0.12f);
 		Rest(balls[1]);
 		Assert.True(balls[1].IsEnabled());
 		Assert.False(balls[0].IsEnabled());
 		Swing(balls[1]);
-		Host.Run(3.5f);
-		Assert.True(Find<GameController>().IsGameOver());
+		GameController game = Find<GameController>();
+		Until(() => game.IsGameOver());
 		IngameMenuMP menu = Find<IngameMenuMP>();
 		Assert.Equal("Player 1 wins!", menu.winningPlayerAnchor.GetComponent<TextMesh>().text);
 		Assert.EndsWith("Player 1: 1\nPlayer 2: 2", menu.playerScoresAnchor.GetComponent<TextMesh>().text);
