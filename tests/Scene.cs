@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// The engine stand-in is one static world, so tests must not run at the same time.
+// The engine stand-in is one static player, so tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
@@ -72,7 +72,8 @@ static class Scene
 
 	public static void ClickAt(Vector3 world) { Host.Click(OnScreen(world)); }
 
-	/// <summary>The parts every game level holds; returns the game controller.</summary>
+	/// <summary>The parts every game level holds; returns the game controller. A ScoreManager, IngameMenu or
+	/// cursor subclass built before is kept.</summary>
 	public static T Shared<T>(string gameName = "Test") where T : GameController
 	{
 		GameObject cam = Make("Main Camera", null, new Vector3(0, 10, 0));
@@ -101,7 +102,7 @@ static class Scene
 		}
 		Make("HighScoreManager").AddComponent<HighScoreManager>();
 		if (!UnityEngine.Object.FindObjectOfType(typeof(IngameMenu))) Menu<IngameMenu>();
-		Visual("Cursor").gameObject.AddComponent<CursorBehaviour>();
+		if (!UnityEngine.Object.FindObjectOfType(typeof(CursorBehaviour))) Visual("Cursor").gameObject.AddComponent<CursorBehaviour>();
 		return controller;
 	}
 
