@@ -104,12 +104,12 @@ public class TennisBallBehaviour : GenericGameBehaviour
 				if (this.transform.position.x > 0.0f)
 				{
 					game.IncrementScore(TennisGame.PlayerType.AI);
-					scoreManager.AddScore(1, 0);
+					scoreManager.AddScore(1, 1);
 				}
 				else
 				{
 					game.IncrementScore(TennisGame.PlayerType.Player);
-					scoreManager.AddScore(1, 1);
+					scoreManager.AddScore(1, 0);
 				}
 			}
 
