@@ -52,7 +52,6 @@ public class MoleBehaviour : GenericGameBehaviour
 		// One death effect is made per target and reused, so tapping never creates a new particle
 		// object.
 		cachedFlyDeathParticle = Instantiate(flyDeathParticle,transform.position,transform.rotation) as FlyDeathParticleBehaviour;
-		cachedFlyDeathParticle.transform.parent = transform;
 		
 		flyTransform.renderer.material.color = color;
 
@@ -174,6 +173,7 @@ public class MoleBehaviour : GenericGameBehaviour
 			// Deactivate stops the coroutines first so the shrink cannot call Deactivate again.
 			Deactivate();
 			AddScore(scoreValue,playerID);
+			cachedFlyDeathParticle.transform.position = transform.position;
 			cachedFlyDeathParticle.PlayEffects();
 		
 			FloatingNumbersBehaviour floatingNumbers = Instantiate(floatingNumbersPrefab,transform.position,Quaternion.Euler(0.0f,180.0f,0.0f)) as FloatingNumbersBehaviour;
@@ -201,13 +201,6 @@ public class MoleBehaviour : GenericGameBehaviour
 		
 		StopAllCoroutines();
 		gameObject.SetActiveRecursively(false);
-		
-		if (cachedFlyDeathParticle != null)
-		{
-			// Turned back on after the whole object is disabled so the death effect can still
-			// play.
-			cachedFlyDeathParticle.gameObject.active = true;
-		}
 	}
 	
 	public override bool IsActive()

@@ -11,6 +11,8 @@ static class FlyLevel
 	public static void Build()
 	{
 		Scene.Shared<GameController>(Name);
+		CursorBehaviour cursor = (CursorBehaviour)Object.FindObjectOfType(typeof(CursorBehaviour));
+		cursor.swatEffect = Scene.Prefab<SwatEffectBehaviour>("SwatEffect");
 		GameObject area = Scene.Make("Area");
 		area.tag = "Area";
 		area.transform.localScale = new Vector3(20, 1, 15);
@@ -19,9 +21,18 @@ static class FlyLevel
 		timer.timeText = Scene.Text("TimeText");
 		SpawnFlies spawner = Scene.Make("Spawner").AddComponent<SpawnFlies>();
 		spawner.flyPrefab = Fly<FlyBehaviour>("Fly").transform;
-		spawner.bombPrefab = Fly<BombBehaviour>("Bomb").transform;
+		spawner.bombPrefab = Fly<BombBehaviour>("Bomb", b => b.scoreValue = -50).transform;
 		spawner.goldFlyPrefab = Fly<GoldenFlyBehaviour>("GoldenFly").transform;
 		spawner.powerupPrefab = Fly<FlySwatterPowerUpBehaviour>("PowerUp", p => p.colors = new[] { Color.red, Color.blue }).transform;
+	}
+
+	/// <summary>Two players: a ScoreManager for both, and the flies of player 1.</summary>
+	public static void BuildMP()
+	{
+		Scene.Make("ScoreManager").AddComponent<ScoreManager>().numberOfPlayers = 2;
+		Build();
+		SpawnFlies spawner = (SpawnFlies)Object.FindObjectOfType(typeof(SpawnFlies));
+		spawner.flyPrefab = Fly<MultiplayerFlyBehaviour>("Fly1", f => f.playerId = 1).transform;
 	}
 
 	/// <summary>A fly prefab: a clickable sphere with a model, a shadow, a death effect and floating numbers.</summary>
