@@ -304,9 +304,10 @@ public class BurgerCookingOrderBehaviour : GenericGameBehaviour
 	}
 	
 	/// <summary>
-	/// Reverses the caller's list in place, so the plate list order is changed after this call.
+	/// Compares a reversed copy of the plate list (top first), so the plate's own order is kept.
 	/// </summary>
 	public bool MatchesIngredients(List<BurgerGameIngredient> plateIngredients) {
+		plateIngredients = new List<BurgerGameIngredient>(plateIngredients);
 		plateIngredients.Reverse();
 		
 		if(plateIngredients.Count != ingredients.Count) {
@@ -376,8 +377,7 @@ public class BurgerCookingOrderBehaviour : GenericGameBehaviour
 	}
 	
 	public void OrderComplete() {
-		// The sum including per-ingredient points is computed, but the calls below pass
-		// scoreValue.
+		// The order's value plus the points of each ordered ingredient.
 		int addedScore = scoreValue;
 		
 		foreach(BurgerGameIngredient.Ingredient ingredient in ingredients) {
@@ -385,11 +385,11 @@ public class BurgerCookingOrderBehaviour : GenericGameBehaviour
 		}
 		
 		ESUtilities.GetObjectOfType<BurgerCookingGame>(false).IncreaseHealth(progressOnComplete);
-		ESUtilities.GetObjectOfType<ScoreManager>(false).AddScore(scoreValue);
+		ESUtilities.GetObjectOfType<ScoreManager>(false).AddScore(addedScore);
 		
 		audioController.PlaySound(onOrderCompleteSound, onOrderCompleteVolume);
 		
-		AddScore(scoreValue);
+		AddScore(addedScore);
 		
 		// Static, so each completed order raises the topping cap for every customer.
 		numberOfMaxIngredients++;
