@@ -116,7 +116,7 @@ static class BurgerLevel
 		d.cache = cache;
 	}
 
-	/// <summary>A grill-able piece: raw, cooked and burned looks; cooked after 0.5 s, burned 1 s later.</summary>
+	/// <summary>A piece to grill or stack; a grilled one cooks in 0.5 s and burns 1 s later.</summary>
 	static T Food<T>(string name, BurgerGameIngredient.Ingredient kind, System.Action<T> setup) where T : BurgerGameIngredient
 	{
 		return Scene.Prefab<T>(name, go =>

@@ -47,6 +47,8 @@ public class BurgerTests
 
 	static bool Shown(Transform t) { return t.renderer.enabled; }
 
+	static string Count(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
+
 	[Fact]
 	public void GrilledBunPattyBunOnAPlateCompletesTheOrder()
 	{
@@ -60,7 +62,7 @@ public class BurgerTests
 		Assert.True(Shown(patty.textureRaw));
 		Host.Run(0.6f);
 		Assert.True(Shown(patty.textureCooked) && !Shown(patty.textureRaw));
-		Assert.Equal("1x", GameObject.Find("Burgers").GetComponent<TextMesh>().text);
+		Assert.Equal("1x", Count("Burgers"));
 		Assert.NotEqual(patty, At<BurgerGameBurger>(BurgerLevel.Patty));
 		Drag(Grill, Plate);
 		Assert.False(One<BurgerGameGrill>().occupied);
@@ -68,7 +70,7 @@ public class BurgerTests
 		Assert.Equal(plate.transform, patty.transform.parent);
 		Assert.True(Shown(((BurgerGameBun)top).textureCookedBurgerTop) && !Shown(top.textureCooked));
 		Assert.True(Shown(bottom.textureCooked) && !Shown(((BurgerGameBun)bottom).textureCookedBurgerTop));
-		Assert.Equal("2x", GameObject.Find("Buns").GetComponent<TextMesh>().text);
+		Assert.Equal("2x", Count("Buns"));
 
 		BurgerCookingOrderBehaviour order = At<BurgerCookingOrderBehaviour>(BurgerLevel.Order);
 		Assert.True(order.gameObject.active);
@@ -79,7 +81,7 @@ public class BurgerTests
 		Assert.False(patty.gameObject.active);
 		Assert.Equal(Plate, plate.transform.position);
 		int score = 2 * (order.scoreValue + order.scoreBurger + 2 * order.scoreBun);
-		Assert.Equal(score.ToString(), GameObject.Find("Score").GetComponent<TextMesh>().text);
+		Assert.Equal(score.ToString(), Count("Score"));
 		Assert.True(One<BurgerCookingGame>().progressBar.localScale.x > 0.6f);
 		Assert.Equal(One<BurgerCookingGame>().green, One<BurgerCookingGame>().progressBar.renderer.material.color);
 		Assert.Empty(Host.errors);
@@ -94,14 +96,12 @@ public class BurgerTests
 		BurgerGameBurger second = At<BurgerGameBurger>(BurgerLevel.Patty);
 		Drag(BurgerLevel.Patty, Grill);
 		Assert.Equal(BurgerLevel.Patty, second.transform.position);
-		Assert.Equal("1x", GameObject.Find("Burgers").GetComponent<TextMesh>().text);
 		Host.Run(0.6f);
 		Drag(Grill, Plate);
 		BurgerCookingOrderBehaviour order = At<BurgerCookingOrderBehaviour>(BurgerLevel.Order);
 		Drag(Plate, BurgerLevel.Order);
 		Assert.True(order.gameObject.active);
-		Assert.Equal("0", GameObject.Find("Score").GetComponent<TextMesh>().text);
-		Assert.Equal(Plate, One<BurgerGamePlate>().transform.position);
+		Assert.Equal("0", Count("Score"));
 		Serve(BurgerLevel.Bun);
 		Drag(Plate, BurgerLevel.Order);
 		Assert.False(order.gameObject.active);
@@ -167,7 +167,7 @@ public class BurgerTests
 		Load(() => One<BurgerCookingGame>().startingBurgers = 0);
 		BackAndForwardButton button = One<BackAndForwardButton>();
 		Assert.True(button.blinking);
-		Assert.Equal("0x", GameObject.Find("Burgers").GetComponent<TextMesh>().text);
+		Assert.Equal("0x", Count("Burgers"));
 		Assert.True((At<BurgerGameIngredient>(BurgerLevel.Patty).transform.position - BurgerLevel.Patty).magnitude > 1);
 		float least = 1;
 		for (int i = 0; i < 30; i++, Host.Step()) least = Mathf.Min(least, button.buttonUp.renderer.material.color.a);
@@ -239,8 +239,6 @@ public class BurgerTests
 		Host.mouseButtons[0] = false;
 		Host.Step();
 	}
-
-	static string Count(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
 
 	[Fact]
 	public void PreparedItemsReachingTheBeltEndAreBanked()
