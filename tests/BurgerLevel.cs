@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The burger kitchen as the engine would load it: the grill side (dispensers, a grill, a plate, the
-/// sauce bottle and the order row, all pooled by one WaveSpawnerCache) and, 20 units to the right,
+/// sauce bottle, the order row; pieces, sauce and orders pooled by a WaveSpawnerCache) and, 20 units right,
 /// the preparation belt with its "Target"; the switch button moves the "View" (camera and button).
 /// </summary>
 static class BurgerLevel
