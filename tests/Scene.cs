@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// Every test drives the one engine stand-in (static Host), so test classes must not run in parallel.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// Builds levels in code as the engine would load them from scene files, with the parts every game
 /// level holds: the main camera looking down on the y=0 play plane, GameController (or a
