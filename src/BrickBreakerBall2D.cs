@@ -89,10 +89,10 @@ public class BrickBreakerBall2D : GenericGameBehaviour
 		
 		// Handle collisions first
 		handleCollision = false;
-		Vector3 deltaPosition = direction*velocity*Time.deltaTime;
+		Vector3 deltaPosition = direction*velocity*velocityMultiplier*Time.deltaTime;
 		// The cast covers exactly this frame's travel, so any hit found is one the ball would
 		// reach before the Translate at the end of this method.
-		RaycastHit[] final = Physics.SphereCastAll(transform.position,transform.lossyScale.x*0.5f,deltaPosition,velocity*Time.deltaTime); 
+		RaycastHit[] final = Physics.SphereCastAll(transform.position,transform.lossyScale.x*0.5f,deltaPosition,velocity*velocityMultiplier*Time.deltaTime); 
 		Vector3 normal = Vector3.zero;
 		foreach(RaycastHit hit in final)
 		{
@@ -181,7 +181,7 @@ public class BrickBreakerBall2D : GenericGameBehaviour
 			// the game has started.
 			if(isActive || bonusBall)
 			{
-				transform.Translate(direction*velocity*Time.deltaTime);
+				transform.Translate(direction*velocity*velocityMultiplier*Time.deltaTime);
 			}
 		}
 	}

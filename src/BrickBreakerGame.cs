@@ -25,7 +25,7 @@ public class BrickBreakerGame : MonoBehaviour
 	{
 		bricks = ESUtilities.GetObjectsOfType<BrickBreakerBrickBehaviour>();
 		lifesText.text = Mathf.Clamp(numberOfBalls,0,int.MaxValue).ToString();
-		ESUtilities.GetObjectOfType<ScoreManager>().SetMultiplier(0);
+		ESUtilities.GetObjectOfType<ScoreManager>().SetMultiplier(1);
 		foreach(Transform background in backgrounds)
 		{
 			background.renderer.enabled = false;
@@ -89,7 +89,7 @@ public class BrickBreakerGame : MonoBehaviour
 			UpdateBackground();
 		}
 		
-		BrickBreakerBall2D[] balls = ESUtilities.GetObjectsOfType<BrickBreakerBall2D>(true); // Use the includeInactive parameter
+		BrickBreakerBall2D[] balls = ESUtilities.GetObjectsOfType<BrickBreakerBall2D>(true); // No ball in play is no fault: suppress the warning
 		foreach(BrickBreakerBall2D ball in balls)
 		{
 			// Balls are flagged as bonus before destruction so clearing the wave never costs a

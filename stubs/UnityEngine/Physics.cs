@@ -287,14 +287,15 @@ namespace UnityEngine
 		{
 			float dt = Time.fixedDeltaTime;
 			Collider[] all = Colliders(~0);
-			foreach (Rigidbody body in all.Select(c => c.attachedRigidbody).Where(r => r).Distinct().ToArray()) body.Move(dt);
+			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
+			foreach (Rigidbody body in bodies.Where(r => r).Distinct().ToArray()) body.Move(dt);
 			var now = new Dictionary<(Collider, Collider), bool>();
 			var contacts = new Dictionary<(Collider, Collider), Vector3>();
 			for (int i = 0; i < all.Length; i++)
 				for (int j = i + 1; j < all.Length; j++)
 				{
 					Collider a = all[i], b = all[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = bodies[i], rb = bodies[j];
 					if (ra == null && rb == null || ra == rb) continue;
 					Vector3 n;
 					float depth = Penetration(a, b, out n);
