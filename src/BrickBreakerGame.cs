@@ -19,7 +19,7 @@ public class BrickBreakerGame : MonoBehaviour
 	protected BrickBreakerBrickBehaviour[] bricks;
 	
 	public Transform[] backgrounds;
-	protected int backgroundIndex = -1;
+	protected int backgroundIndex = 0;
 	
 	protected void Start()
 	{

@@ -59,11 +59,13 @@ public class BrickTests
 		Find<BrickBreakerBrickBehaviour>().HandleHit(Vector3.forward);
 		Until(() => GameObject.Find("Wave1Brick"));
 		Assert.Equal(1, game.currentLevel);
+		Assert.Equal(new[] { true, false }, game.backgrounds.Select(b => b.renderer.enabled));
 		Find<BrickBreakerBrickBehaviour>().HandleHit(Vector3.forward);
 		Until(() => GameObject.Find("Wave0Brick"));
 		Assert.Equal(0, game.currentWave);
 		Assert.Equal(2, game.currentLevel);
 		Assert.Equal(2, Find<ScoreManager>().GetMultiplier());
+		Assert.Equal(new[] { false, true }, game.backgrounds.Select(b => b.renderer.enabled));
 		Host.Run(0.6f);
 		Scene.ClickAt(new Vector3(0, 0, -3));
 		Scene.ClickAt(new Vector3(0, 0, -4));
