@@ -17,6 +17,7 @@ namespace UnityEngine
 		public float volume = 1, pitch = 1;
 		public bool loop, playOnAwake = true;
 		public AudioClip lastPlayed;
+		public float lastOneShotVolume;
 		float started = -1;
 
 		/// <summary>True from Play until Stop, or until a clip that doesn't loop has played through.</summary>
@@ -31,7 +32,11 @@ namespace UnityEngine
 		}
 		public void Stop() { started = -1; }
 		public void Pause() { started = -1; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { lastPlayed = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1)
+		{
+			lastPlayed = clip;
+			lastOneShotVolume = volumeScale;
+		}
 	}
 
 	public static class AudioListener
