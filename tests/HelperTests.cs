@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Menus;
 
 public class HelperTests
 {
@@ -9,19 +10,13 @@ public class HelperTests
 	{
 		Scene.Reset();
 		GameObject node = Scene.Make("Node");
-		node.AddComponent<MenuMainNodeBehaviour>();
+		MenuMainNodeBehaviour found = node.AddComponent<MenuMainNodeBehaviour>();
 		node.active = false;
-		var output = new System.IO.StringWriter();
-		var console = System.Console.Out;
-		System.Console.SetOut(output);
-		Assert.Null(ESUtilities.GetObjectOfType<MenuMainNodeBehaviour>(true));
-		Assert.Equal("", output.ToString());
-		Assert.Null(ESUtilities.GetObjectOfType<MenuMainNodeBehaviour>());
-		System.Console.SetOut(console);
-		Assert.Contains("MenuMainNodeBehaviour not found!", output.ToString());
-		Assert.Same(node.GetComponent<MenuMainNodeBehaviour>(), ESUtilities.GetObjectOfType<MenuMainNodeBehaviour>(activeOnly: false));
+		Assert.Equal("", Log(() => Assert.Null(ESUtilities.GetObjectOfType<MenuMainNodeBehaviour>(true))));
+		Assert.Contains("MenuMainNodeBehaviour not found!", Log(() => Assert.Null(ESUtilities.GetObjectOfType<MenuMainNodeBehaviour>())));
+		Assert.Same(found, ESUtilities.GetObjectOfType<MenuMainNodeBehaviour>(activeOnly: false));
 		node.active = true;
-		Assert.Same(node.GetComponent<MenuMainNodeBehaviour>(), ESUtilities.GetObjectsOfType<MonoBehaviour>().Single());
+		Assert.Same(found, ESUtilities.GetObjectsOfType<MonoBehaviour>().Single());
 		ESUtilities.Assert(true);
 		Assert.ThrowsAny<System.Exception>(() => ESUtilities.Assert(false));
 	}
@@ -30,53 +25,47 @@ public class HelperTests
 	[InlineData(90, 1, 1, 0.5f, 1, 0)]
 	[InlineData(330, 1, 1, 1, 0, 0.5f)]
 	[InlineData(200, 0.5f, 0.8f, 0.4f, 0.6666667f, 0.8f)]
-	[InlineData(0, 0, 0.4f, 0.4f, 0.4f, 0.4f)]
-	public void HsvConvertsBothWays(float h, float s, float v, float r, float g, float b)
+	[InlineData(float.NaN, 0, 0.4f, 0.4f, 0.4f, 0.4f)]
+	[InlineData(-1, 0, 0, 0, 0, 0)]
+	public void HsvConvertsBothWaysGreyAndBlackWithoutHue(float h, float s, float v, float r, float g, float b)
 	{
 		Color rgb;
 		HSVConverter.HSVToRGB(h, s, v, out rgb);
-		Assert.Equal(new[] { r, g, b }, new[] { rgb.r, rgb.g, rgb.b }, (x, y) => System.Math.Abs(x - y) < 1e-4);
 		float h2, s2, v2;
 		HSVConverter.RGBToHSV(new Color(r, g, b), out h2, out s2, out v2);
-		Assert.Equal(new[] { s == 0 ? float.NaN : h, s, v }, new[] { h2, s2, v2 }, (x, y) => float.IsNaN(x) ? float.IsNaN(y) : System.Math.Abs(x - y) < 1e-3);
-	}
-
-	[Fact]
-	public void BlackHasNoHue()
-	{
-		float h, s, v;
-		HSVConverter.RGBToHSV(Color.black, out h, out s, out v);
-		Assert.Equal(new[] { -1f, 0, 0 }, new[] { h, s, v });
+		System.Func<float, float, bool> near = (x, y) => float.IsNaN(x) ? float.IsNaN(y) : System.Math.Abs(x - y) < 1e-3;
+		Assert.Equal(new[] { r, g, b, h, s, v }, new[] { rgb.r, rgb.g, rgb.b, h2, s2, v2 }, near);
 	}
 
 	[Fact]
 	public void AnimatedTextureStepsFramesWrapsOrHoldsAndFlips()
 	{
 		Scene.Reset();
-		AnimatedTexture[] anims = new AnimatedTexture[2];
+		AnimatedTexture sheet = null, strip = null;
 		Host.Build(() =>
 		{
-			for (int i = 0; i < 2; i++)
-			{
-				anims[i] = Scene.Visual("Anim" + i).gameObject.AddComponent<AnimatedTexture>();
-				anims[i].framesX = anims[i].framesY = 2;
-				anims[i].frameSize = new Vector2(0.5f, 0.5f);
-			}
-			anims[1].oneShot = anims[1].flipX = true;
+			sheet = Scene.Visual("Sheet").gameObject.AddComponent<AnimatedTexture>();
+			sheet.framesX = sheet.framesY = 2;
+			sheet.frameSize = new Vector2(0.5f, 0.5f);
+			strip = Scene.Visual("Strip").gameObject.AddComponent<AnimatedTexture>();
+			strip.framesY = 4;
+			strip.frameSize = new Vector2(1, 0.25f);
+			strip.oneShot = strip.flipX = true;
 		});
-		System.Func<int, Vector4> uv = i => { Material m = anims[i].renderer.material; return new Vector4(m.mainTextureOffset.x, m.mainTextureOffset.y, m.mainTextureScale.x, m.mainTextureScale.y); };
+		System.Func<AnimatedTexture, Vector4> uv = a => { Material m = a.renderer.material; return new Vector4(m.mainTextureOffset.x, m.mainTextureOffset.y, m.mainTextureScale.x, m.mainTextureScale.y); };
 		Host.Step(7);
-		Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0.5f), uv(0));
-		Assert.Equal(new Vector4(-0.5f, 0.5f, -0.5f, 0.5f), uv(1));
+		Assert.Equal(new Vector4(0.5f, 0.5f, 0.5f, 0.5f), uv(sheet));
+		Assert.Equal(new Vector4(0, 0.5f, -1, 0.25f), uv(strip));
 		Host.Step(6);
-		Assert.Equal(new Vector4(0, 0, 0.5f, 0.5f), uv(0));
+		Assert.Equal(new Vector4(0, 0, 0.5f, 0.5f), uv(sheet));
 		Host.Step(12);
-		Assert.Equal(new Vector4(0, 0.5f, 0.5f, 0.5f), uv(0));
-		anims[1].SetUFlipped(false);
-		anims[1].SetVFlipped(true);
+		Assert.Equal(new Vector4(0, 0.5f, 0.5f, 0.5f), uv(sheet));
+		Assert.Equal(new Vector4(0, 0, -1, 0.25f), uv(strip));
+		strip.SetUFlipped(false);
+		strip.SetVFlipped(true);
 		Host.Step();
-		Assert.Equal(new Vector4(0.5f, 2, 0.5f, -0.5f), uv(1));
-		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1), anims[0].renderer.material.color);
+		Assert.Equal(new Vector2(1, -0.25f), strip.renderer.material.mainTextureScale);
+		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1), sheet.renderer.material.color);
 		Assert.Empty(Host.errors);
 	}
 }

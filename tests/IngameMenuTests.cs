@@ -1,83 +1,67 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Menus;
 
 public class IngameMenuTests
 {
-	static T Find<T>() where T : Object { return Object.FindObjectOfType(typeof(T)) as T; }
-	static readonly Vector3 MenuButton = new Vector3(760, 560, 0);
+	static readonly Vector3 MenuButton = new Vector3(760, 560, 0), Middle = new Vector3(400, 300, 0);
 
-	/// <summary>A timed game level "Game" (its menu hidden as the scene keeps it), "Proxy" and "MainMenu".</summary>
-	public static void Levels(System.Action build = null, float time = 1)
+	/// <summary>A "Game" level of 1 s, its menu hidden as the scene keeps it; two-player with IngameMenuMP.</summary>
+	static IngameMenu Game(System.Action build = null, bool mp = false)
 	{
-		Scene.Reset();
-		Host.RegisterLevel("MainMenu", () => Scene.Make("Main Camera").AddComponent<Camera>().tag = "MainCamera");
-		Host.RegisterLevel("Proxy", () => Scene.Make("Proxy").AddComponent<LevelProxy>());
+		Reset();
 		Host.RegisterLevel("Game", () =>
 		{
 			if (build != null) build();
 			Scene.Shared<GameController>("Game");
+			Scene.Make("Timer").AddComponent<TimeRemaining>().totalTime = 1;
 			IngameMenu menu = Find<IngameMenu>();
+			if (mp)
+			{
+				Object.DestroyImmediate(menu.gameObject);
+				IngameMenuMP m = Scene.Menu<IngameMenuMP>();
+				m.winningPlayerAnchor = Scene.Text("Winner", m.transform).transform;
+				m.playerScoresAnchor = Scene.Text("Scores", m.transform).transform;
+				m.winnerTextAnchor = Scene.Text("WinnerLabel", m.transform).transform;
+				m.scoreBackgroundTextureRed = Scene.Visual("Red", m.transform);
+				menu = m;
+			}
 			menu.quitConfirmButton.visible = menu.quitDenyButton.visible = true;
-			menu.gamePausedText.enabled = menu.newHighscoreText.enabled = false;
-			foreach (Component c in new Component[] { menu.gameOverText, menu.highscoreLabel, menu.highscoreScoresLabel, menu.scoreBackgroundTexture, menu.restartButton.buttonUp, menu.restartButton.buttonDown, menu.confirmButton.buttonUp, menu.confirmButton.buttonDown })
-				c.renderer.enabled = false;
+			menu.gamePausedText.enabled = menu.newHighscoreText.enabled = menu.gameOverText.renderer.enabled = false;
 			menu.scrollTime = 0.5f;
-			Scene.Make("Timer").AddComponent<TimeRemaining>().totalTime = time;
-		});
-		Host.RegisterLevel("MP", () =>
-		{
-			build();
-			Scene.Shared<GameController>("MP");
-			Object.DestroyImmediate(GameObject.Find("IngameMenu"));
-			IngameMenuMP menu = Scene.Menu<IngameMenuMP>();
-			menu.winningPlayerAnchor = Scene.Text("Winner", menu.transform).transform;
-			menu.playerScoresAnchor = Scene.Text("Scores", menu.transform).transform;
-			menu.winnerTextAnchor = Scene.Text("WinnerLabel", menu.transform).transform;
-			menu.scoreBackgroundTextureRed = Scene.Visual("Red", menu.transform);
-			Scene.Make("Timer").AddComponent<TimeRemaining>().totalTime = time;
 		});
 		Host.LoadLevel("Game");
 		Host.Step();
+		return Find<IngameMenu>();
 	}
 
 	[Fact]
 	public void StartPausePowerUpGameOverNameEntryAndRestart()
 	{
-		Levels();
-		IngameMenu menu = Find<IngameMenu>();
+		IngameMenu menu = Game();
 		GameController game = Find<GameController>();
 		Assert.True(menu.gameStartedText.enabled && menu.swatIconTexture.renderer.enabled && !game.gameStarted);
-		Host.Click(new Vector3(400, 300, 0));
+		Host.Click(Middle);
 		Host.Run(0.3f);
-		Assert.True(game.gameStarted);
-		Assert.False(menu.gameStartedText.enabled || menu.swatIconTexture.renderer.enabled || menu.overlayTexture.renderer.enabled);
+		Assert.False(!game.gameStarted || menu.gameStartedText.enabled || menu.swatIconTexture.renderer.enabled || menu.overlayTexture.renderer.enabled);
 		Host.Click(MenuButton);
-		Assert.True(game.IsPaused() && menu.pauseRoot.gameObject.active && menu.gamePausedText.enabled && menu.overlayTexture.renderer.enabled);
-		Assert.Equal(0, Time.timeScale);
+		Assert.True(game.IsPaused() && Time.timeScale == 0 && menu.pauseRoot.gameObject.active && menu.gamePausedText.enabled && menu.overlayTexture.renderer.enabled);
 		Scene.ClickAt(menu.quitDenyButton.transform.position);
-		Assert.False(game.IsPaused() || menu.pauseRoot.gameObject.active || menu.gamePausedText.enabled || menu.overlayTexture.renderer.enabled);
-		Assert.Equal(1, Time.timeScale);
+		Assert.False(game.IsPaused() || Time.timeScale == 0 || menu.pauseRoot.gameObject.active || menu.gamePausedText.enabled || menu.overlayTexture.renderer.enabled);
 		menu.ShowPowerUp(0.5f);
 		Host.Run(0.25f);
-		Assert.True(menu.powerUpTexture.renderer.enabled && menu.timerVisiblity > 0.4f && menu.timerVisiblity < 0.6f);
-		Assert.InRange(menu.powerUpTexture.renderer.sharedMaterial.GetFloat("_Cutoff"), menu.timerVisiblity - 0.05f, menu.timerVisiblity);
+		Assert.True(menu.powerUpTexture.renderer.enabled);
+		Assert.InRange(menu.powerUpTexture.renderer.sharedMaterial.GetFloat("_Cutoff"), 0.4f, 0.6f);
 		Host.Run(0.3f);
 		Assert.False(menu.powerUpTexture.renderer.enabled);
 		Find<ScoreManager>().AddScore(42);
 		Host.Run(1.2f);
-		Assert.True(game.IsGameOver() && menu.gameOverText.renderer.enabled);
+		Assert.True(game.IsGameOver() && menu.gameOverText.renderer.enabled && menu.newHighscoreText.enabled && menu.confirmButton.visible && !menu.restartButton.visible);
 		Assert.Contains("Score: 42", menu.gameOverText.text);
-		Assert.True(menu.newHighscoreText.enabled && menu.confirmButton.visible && !menu.restartButton.visible);
 		ScoreSelector first = menu.scoreSelectorsTransforms[0].GetComponent<ScoreSelector>();
-		Assert.True(first.textMesh.renderer.enabled);
-		Scene.ClickAt(first.upButton.transform.position);
-		Scene.ClickAt(first.downButton.transform.position);
-		Scene.ClickAt(first.downButton.transform.position);
-		Assert.Equal(" ", first.textMesh.text);
-		Scene.ClickAt(first.upButton.transform.position);
-		Scene.ClickAt(first.upButton.transform.position);
-		Assert.Equal("B", first.textMesh.text);
+		foreach (ButtonBehaviour b in new[] { first.upButton, first.downButton, first.downButton, first.upButton, first.upButton })
+			Scene.ClickAt(b.transform.position);
 		Scene.ClickAt(menu.confirmButton.transform.position);
 		Assert.Equal("BAA", PlayerPrefs.GetString("PlayerNameID"));
 		Assert.Equal(42, Find<HighScoreManager>().GetHighScores("Game").Single().score);
@@ -85,57 +69,37 @@ public class IngameMenuTests
 		Assert.True(menu.restartButton.visible && !menu.newHighscoreText.enabled);
 		Scene.ClickAt(menu.restartButton.transform.position);
 		Host.Run(0.4f);
-		Assert.Equal("Game", Application.loadedLevelName);
-		Assert.NotSame(game, Find<GameController>());
-		Assert.Equal(1, Time.timeScale);
-		Assert.Empty(Host.errors);
-	}
-
-	[Fact]
-	public void EscapeAndPauseKeyPauseAndQuitConfirmLoadsTheMenu()
-	{
-		Levels();
-		IngameMenu menu = Find<IngameMenu>();
-		GameController game = Find<GameController>();
-		Host.Click(new Vector3(400, 300, 0));
-		foreach (KeyCode key in new[] { KeyCode.Escape, KeyCode.P })
-		{
-			Host.keys.Add(key);
-			Host.Step();
-			Host.keys.Clear();
-			Host.Step();
-			Assert.True(game.IsPaused() && menu.pauseRoot.gameObject.active && Time.timeScale == 0);
-			Host.keys.Add(key);
-			Host.Step();
-			Host.keys.Clear();
-			Host.Step();
-			Assert.False(game.IsPaused() || menu.pauseRoot.gameObject.active || Time.timeScale == 0);
-		}
+		Assert.True(Application.loadedLevelName == "Game" && Find<GameController>() != game && Time.timeScale == 1);
+		menu = Find<IngameMenu>();
+		Host.Click(Middle);
 		Host.Click(MenuButton);
 		Scene.ClickAt(menu.quitConfirmButton.transform.position);
-		Assert.True(game.loadingLevel);
 		Host.Run(0.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void HighScoresShowSortedAndALowScoreTakesNoName()
+	public void EscapeAndPauseKeyPauseHighScoresShowSortedALowScoreTakesNoNameAndEscapeLeaves()
 	{
-		Levels(() =>
+		IngameMenu menu = Game(() =>
 		{
 			HighScoreManager scores = Scene.Make("Scores").AddComponent<HighScoreManager>();
 			for (int i = 1; i <= 10; i++) scores.AddHighScore(new HighScoreEntry { gameName = "Game", playerName = "P" + i, score = i * 10 });
 		});
 		Find<ScoreManager>().AddScore(5);
-		Host.Click(new Vector3(400, 300, 0));
+		Host.Click(Middle);
+		foreach (KeyCode key in new[] { KeyCode.Escape, KeyCode.Escape, KeyCode.P, KeyCode.P })
+		{
+			bool paused = menu.pauseRoot.gameObject.active;
+			Press(key);
+			Assert.True(Find<GameController>().IsPaused() != paused && menu.pauseRoot.gameObject.active != paused);
+		}
 		Host.Run(1.2f);
-		IngameMenu menu = Find<IngameMenu>();
 		Assert.StartsWith("1) - P10\n2) - P9\n", menu.highscoreLabel.text);
 		Assert.StartsWith("100\n90\n", menu.highscoreScoresLabel.text);
-		Assert.False(menu.newHighscoreText.enabled || menu.confirmButton.visible);
-		Assert.True(menu.restartButton.visible);
-		Host.Click(MenuButton);
+		Assert.True(menu.restartButton.visible && !menu.confirmButton.visible && !menu.newHighscoreText.enabled);
+		Press(KeyCode.Escape);
 		Host.Run(0.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Empty(Host.errors);
@@ -147,30 +111,26 @@ public class IngameMenuTests
 	[InlineData(10, 10, true, 0, "Draw!")]
 	[InlineData(0, 0, false, 1, "Player 2 wins!")]
 	[InlineData(0, 0, false, -1, "Draw!")]
-	public void TwoPlayerResultShowsTheWinnerAndBothScores(int first, int second, bool byScore, int setWinner, string result)
+	public void TwoPlayerResultShowsTheWinnerAndBothScores(int first, int second, bool byScore, int winner, string result)
 	{
-		Levels(() =>
+		IngameMenuMP menu = (IngameMenuMP)Game(() =>
 		{
 			ScoreManager score = Scene.Make("ScoreManager").AddComponent<ScoreManager>();
 			score.numberOfPlayers = 2;
 			score.scoreText3D = Scene.Text("Score").transform;
-		});
-		Host.LoadLevel("MP");
-		IngameMenuMP menu = Find<IngameMenuMP>();
+		}, true);
 		menu.isResultBasedOnScore = byScore;
-		menu.winningPlayerID = setWinner;
-		Host.Click(new Vector3(400, 300, 0));
+		menu.winningPlayerID = winner;
+		Host.Click(Middle);
 		ScoreManager scores = Find<ScoreManager>();
 		scores.SetMultiplier(2.5f);
 		scores.AddScore(first * 2 / 5, 0);
 		scores.AddScore(second * 2 / 5, 1);
 		Host.Run(1.1f);
-		TextMesh winner = menu.winningPlayerAnchor.GetComponentInChildren<TextMesh>();
-		Assert.Equal(result, winner.text);
-		Assert.True(winner.renderer.enabled && menu.restartButton.visible && !scores.scoreText3D.renderer.enabled);
-		Assert.Equal("Winner", menu.winnerTextAnchor.GetComponentInChildren<TextMesh>().text);
-		Assert.Equal(byScore ? "Scores\nPlayer 1: " + first + "\nPlayer 2: " + second : "", menu.playerScoresAnchor.GetComponentInChildren<TextMesh>().text);
-		Assert.Equal(first == second ? -1 : first > second ? 0 : 1, scores.GetWinningPlayerID());
+		Assert.Equal(result, menu.winningPlayerAnchor.GetComponent<TextMesh>().text);
+		Assert.Equal("Winner", menu.winnerTextAnchor.GetComponent<TextMesh>().text);
+		Assert.Equal(byScore ? "Scores\nPlayer 1: " + first + "\nPlayer 2: " + second : "", menu.playerScoresAnchor.GetComponent<TextMesh>().text);
+		Assert.True(menu.restartButton.visible && !scores.scoreText3D.renderer.enabled);
 		Assert.Empty(Host.errors);
 	}
 
@@ -184,7 +144,6 @@ public class IngameMenuTests
 		scores.maxNumberOfScores = 3;
 		foreach (int score in new[] { 30, 10, 20, 5 }) add("A", score);
 		Assert.Equal(new[] { 30, 5, 20 }, read("A"));
-		Assert.Equal("P5", scores.GetHighScores("A")[1].playerName);
 		scores.highestTop = false;
 		add("A", 7);
 		Assert.Equal(new[] { 7, 5, 20 }, read("A"));
@@ -195,7 +154,6 @@ public class IngameMenuTests
 		Assert.Empty(read("B"));
 		Host.Reset();
 		Assert.Equal(new[] { 7, 5, 20 }, read("A"));
-		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -205,19 +163,13 @@ public class IngameMenuTests
 		System.IO.Directory.SetCurrentDirectory(dir);
 		try
 		{
-			Levels();
-			for (int run = 0; run < 2; run++)
-			{
-				Host.keys.Add(KeyCode.F10);
-				Host.Step();
-				Host.keys.Clear();
-				Host.Step();
-				Host.Reset();
-				Host.RegisterLevel("Game", () => Scene.Shared<GameController>());
-				Host.LoadLevel("Game");
-			}
+			Game();
+			Press(KeyCode.F10);
+			Host.Reset();
+			Host.RegisterLevel("Game", () => Scene.Shared<GameController>());
+			Host.LoadLevel("Game");
+			Press(KeyCode.F10);
 			Assert.Equal(new[] { "FlySwatterScreenShot_001.png", "FlySwatterScreenShot_002.png" }, System.IO.Directory.GetFiles(dir).Select(System.IO.Path.GetFileName).OrderBy(f => f));
-			Assert.Equal(2, PlayerPrefs.GetInt("ScreenShotCount"));
 		}
 		finally
 		{

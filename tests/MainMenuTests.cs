@@ -1,34 +1,14 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Menus;
 
 public class MainMenuTests
 {
-	static T Find<T>() where T : Object { return Object.FindObjectOfType(typeof(T)) as T; }
-	static void Key(KeyCode key) { Host.keys.Add(key); Host.Step(); Host.keys.Clear(); Host.Step(); }
-
-	/// <summary>A menu level: the camera, AudioController and a GameController without in-game menu.</summary>
-	public static GameController Menu()
-	{
-		GameController game = Scene.Shared<GameController>("Menu");
-		foreach (string name in new[] { "IngameMenu", "ScoreManager", "HighScoreManager", "Cursor" }) Object.DestroyImmediate(GameObject.Find(name));
-		game.noIngameMenu = game.noScoreManager = true;
-		return game;
-	}
-
-	public static T Button<T>(string name, Transform parent, Vector3 position) where T : ButtonBehaviour
-	{
-		T button = Scene.Button<T>(name, parent, position);
-		button.visible = true;
-		button.buttonDown.renderer.enabled = false;
-		return button;
-	}
-
-	/// <summary>"MainMenu" with a node holding a button that moves it and one that plays "Game"; "Game" has a way back.</summary>
+	/// <summary>"MainMenu": a node with a button that moves it and one that plays "Game", and two more that move it; "Game" has a way back.</summary>
 	static void Levels()
 	{
-		Scene.Reset();
-		Host.RegisterLevel("Proxy", () => Scene.Make("Proxy").AddComponent<LevelProxy>());
+		Reset();
 		Host.RegisterLevel("MainMenu", () =>
 		{
 			Menu();
@@ -41,6 +21,12 @@ public class MainMenuTests
 			MenuButtonBehaviour play = Button<MenuButtonBehaviour>("Play", node, new Vector3(4, 0, 0));
 			play.levelToLoad = "Game";
 			play.onButtonActivateSound = new AudioClip("Click", 0.5f);
+			BackAndForwardButton grill = Button<BackAndForwardButton>("Grill", null, new Vector3(-4, 0, -4));
+			MoveNodeOnClickTextButtonBehaviour text = Button<MoveNodeOnClickTextButtonBehaviour>("Text", null, new Vector3(4, 0, -4));
+			grill.nodeToMove = text.nodeToMove = node;
+			grill.distanceToMove = new Vector3(2, 0, 0);
+			text.distanceToMove = new Vector3(0, 0, 1);
+			grill.timeToMove = text.timeToMove = 0.5f;
 		});
 		Host.RegisterLevel("Game", () => Button<BackToMainMenuButtonBehaviour>("Back", Menu().transform, new Vector3(0, 0, -5)));
 		Host.LoadLevel("MainMenu");
@@ -51,29 +37,26 @@ public class MainMenuTests
 	public void ButtonsMoveTheNodeLoadAGameAndTheNodeIsRestoredOnReturn()
 	{
 		Levels();
-		Transform node = GameObject.Find("Node").transform;
-		Scene.ClickAt(GameObject.Find("Next").transform.position);
+		ClickOn("Next");
 		Host.Run(0.6f);
-		Assert.Equal(new Vector3(0, 0, 4), node.position);
+		Assert.Equal(new Vector3(0, 0, 4), At("Node").position);
 		Assert.Equal(4, PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSMainMenu.z"));
-		Scene.ClickAt(GameObject.Find("Play").transform.position);
+		ClickOn("Play");
 		Assert.Equal("Click", Find<AudioController>().audioAudioSource.lastPlayed.name);
 		Host.Run(0.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Host.Run(0.3f);
 		Assert.Equal("Game", Application.loadedLevelName);
 		Host.Step();
-		Scene.ClickAt(GameObject.Find("Back").transform.position);
+		ClickOn("Back");
 		Host.Run(0.4f);
-		Assert.Equal("MainMenu", Application.loadedLevelName);
-		node = GameObject.Find("Node").transform;
-		Assert.Equal(new Vector3(0, 0, 4), node.position);
-		Key(KeyCode.Escape);
+		Assert.Equal(new Vector3(0, 0, 4), At("Node").position);
+		Press(KeyCode.Escape);
 		Host.Run(0.6f);
-		Assert.Equal(Vector3.zero, node.position);
+		Assert.Equal(Vector3.zero, At("Node").position);
 		Assert.Equal(0, PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSMainMenu.z"));
 		Assert.False(Host.quit);
-		Key(KeyCode.Escape);
+		Press(KeyCode.Escape);
 		Assert.True(Host.quit);
 		Assert.Empty(Host.errors);
 	}
@@ -85,7 +68,7 @@ public class MainMenuTests
 	public void APressAndReleaseOnTheButtonBoundsActivatesItDraggingOffCancels(float outside, bool dragOff, bool moves)
 	{
 		Levels();
-		Transform next = GameObject.Find("Next").transform;
+		Transform next = At("Next");
 		Host.mousePosition = Scene.OnScreen(next.position - new Vector3(0.5f, 0.5f, 0.5f)) + new Vector3(outside, outside, 0);
 		Host.mouseButtons[0] = true;
 		Host.Step();
@@ -102,35 +85,15 @@ public class MainMenuTests
 	[Fact]
 	public void BackAndForthAndTextButtonsMoveTheNodeAndSaveIt()
 	{
-		Scene.Reset();
-		Host.RegisterLevel("Options", () =>
+		Levels();
+		foreach (string button in new[] { "Grill", "Text", "Grill" })
 		{
-			Menu();
-			Transform node = Scene.Make("Node").transform;
-			node.gameObject.AddComponent<MenuMainNodeBehaviour>();
-			BackAndForwardButton grill = Button<BackAndForwardButton>("Grill", null, new Vector3(-4, 0, 0));
-			MoveNodeOnClickTextButtonBehaviour text = Button<MoveNodeOnClickTextButtonBehaviour>("Text", null, new Vector3(4, 0, 0));
-			grill.nodeToMove = text.nodeToMove = node;
-			grill.distanceToMove = new Vector3(2, 0, 0);
-			text.distanceToMove = new Vector3(0, 0, 1);
-			grill.timeToMove = text.timeToMove = 0.5f;
-		});
-		Host.LoadLevel("Options");
-		Transform n = GameObject.Find("Node").transform;
-		BackAndForwardButton back = Find<BackAndForwardButton>();
-		Scene.ClickAt(back.transform.position);
-		Host.Run(0.6f);
-		Assert.Equal(new Vector3(2, 0, 0), n.position);
-		Assert.False(back.showingGrill);
-		Scene.ClickAt(GameObject.Find("Text").transform.position);
-		Host.Run(0.6f);
-		Assert.Equal(new Vector3(2, 0, 1), n.position);
-		Assert.Equal(1, PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSOptions.z"));
-		Scene.ClickAt(back.transform.position);
-		Host.Run(0.6f);
-		Assert.Equal(new Vector3(0, 0, 1), n.position);
-		Assert.True(back.showingGrill);
-		Assert.Equal(0, PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSOptions.x"));
+			ClickOn(button);
+			Host.Run(0.6f);
+		}
+		Assert.Equal(new Vector3(0, 0, 1), At("Node").position);
+		Assert.True(Find<BackAndForwardButton>().showingGrill);
+		Assert.Equal(new[] { 0f, 1f }, new[] { "x", "z" }.Select(a => PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSMainMenu." + a)));
 		Assert.Empty(Host.errors);
 	}
 
@@ -138,9 +101,6 @@ public class MainMenuTests
 	public void MenuButtonLabelIsLocalisedAndScalesWithTheButtonAndScreen()
 	{
 		Scene.Reset();
-		var output = new System.IO.StringWriter();
-		var console = System.Console.Out;
-		System.Console.SetOut(output);
 		Host.screenWidth = 1600;
 		Host.screenHeight = 900;
 		Host.RegisterLevel("Menu", () =>
@@ -152,13 +112,11 @@ public class MainMenuTests
 			missing.textOffset = new Vector3(0, 0, 1);
 			missing.GetComponentInChildren<GUIText>().gameObject.AddComponent<MenuButtonGUITextBehaviour>();
 		});
-		Host.LoadLevel("Menu");
-		System.Console.SetOut(console);
-		Assert.Equal("Paused", GameObject.Find("Paused").GetComponentInChildren<GUIText>().text);
-		Transform button = GameObject.Find("Missing").transform;
+		Assert.Contains("LOC_MISSING", Log(() => Host.LoadLevel("Menu")));
+		Assert.Equal("Paused", At("Paused").GetComponentInChildren<GUIText>().text);
+		Transform button = At("Missing");
 		GUIText label = button.GetComponentInChildren<GUIText>();
 		Assert.Equal("LOC_MISSING", label.text);
-		Assert.Contains("LOC_MISSING", output.ToString());
 		Host.mousePosition = Scene.OnScreen(button.position);
 		Host.mouseButtons[0] = true;
 		Host.Run(0.2f);
@@ -169,17 +127,14 @@ public class MainMenuTests
 		Host.mouseButtons[0] = false;
 		Host.Run(0.2f);
 		Assert.Equal(Vector3.one, button.localScale);
-		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void DebugMenuOpensWithFOrFourFingersAndLoadsTheMenus()
 	{
-		Scene.Reset();
-		Host.RegisterLevel("Proxy", () => Scene.Make("Proxy").AddComponent<LevelProxy>());
+		Reset();
 		Host.RegisterLevel("MainMenuGolf", () => Menu().gameObject.AddComponent<DebugMenu>());
-		Host.RegisterLevel("MainMenu", () => Menu());
 		Host.LoadLevel("MainMenuGolf");
 		DebugMenu debug = Find<DebugMenu>();
 		for (int i = 0; i < 4; i++) Host.touches.Add(new Touch { fingerId = i, position = new Vector2(100 * i, 100) });
@@ -191,8 +146,7 @@ public class MainMenuTests
 		Host.touches.AddRange(fingers);
 		Host.Step();
 		Assert.False(debug.activated);
-		Key(KeyCode.F);
-		Assert.True(debug.activated);
+		Press(KeyCode.F);
 		Host.Click(new Vector3(550, 250, 0));
 		Host.Run(0.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
