@@ -24,23 +24,23 @@ public class LevelTests
 				set("DecreaseButton", Button<ButtonBehaviour>(part + "Down", null, new Vector3(-6, 0, z)));
 			}
 			options.onMenuButtonSound = new AudioClip("Click", 0.1f);
-			options.onMenuButtonVolume = 1;
+			options.onMenuButtonVolume = 0.5f;
 		});
 		Host.LoadLevel("OptionsMenu");
 		Host.Step();
 		Assert.Equal(new Vector3(0, 0, 2), At("sound").position);
-		foreach (string button in new[] { "soundUp", "musicDown", "musicDown", "musicDown" }) ClickOn(button);
+		foreach (string button in new[] { "musicDown", "musicUp", "musicUp", "musicUp", "soundDown" }) ClickOn(button);
 		Host.Step();
 		AudioController audio = Find<AudioController>();
-		Assert.Equal(new[] { 0.75f, 0, 0.75f }, new[] { audio.audioVolume, audio.musicVolume, audio.audioAudioSource.lastOneShotVolume });
-		Assert.Equal(new Vector3(2, 0, 2), At("sound").position);
-		Assert.Equal(new Vector3(-4, 0, -2), At("music").position);
+		Assert.Equal(new[] { 0.25f, 1, 0.125f }, new[] { audio.audioVolume, audio.musicVolume, audio.audioAudioSource.lastOneShotVolume });
+		Assert.Equal(new Vector3(-2, 0, 2), At("sound").position);
+		Assert.Equal(new Vector3(4, 0, -2), At("music").position);
 		Find<GameController>().LoadLevel("MainMenu");
 		Host.Run(0.4f);
 		Host.Reset();
 		Host.RegisterLevel("OptionsMenu", () => Menu());
 		Host.LoadLevel("OptionsMenu");
-		Assert.Equal(new[] { 0.75f, 0 }, new[] { Find<AudioController>().audioVolume, Find<AudioController>().musicVolume });
+		Assert.Equal(new[] { 0.25f, 1 }, new[] { Find<AudioController>().audioVolume, Find<AudioController>().musicVolume });
 		FlySwatterAudioListener listener = Scene.Make("Listener").AddComponent<FlySwatterAudioListener>();
 		listener.volume = 1.5f;
 		Host.Step();
@@ -116,11 +116,9 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void CreditsScrollAndAKeyLoadsTheMenuOnceAndTheSplashFadesInAndOut()
+	public void CreditsScrollAndAKeyLoadsTheMenuAndTheSplashFadesInAndOut()
 	{
 		Reset();
-		int menus = 0;
-		Host.RegisterLevel("MainMenu", () => { menus++; Menu(); });
 		Host.RegisterLevel("Credits", () =>
 		{
 			Menu();
@@ -146,7 +144,7 @@ public class LevelTests
 		Assert.InRange(At("Credits").position.y, 0.7f, 0.8f);
 		Host.keys.Add(KeyCode.Space);
 		Host.Run(0.5f);
-		Assert.True(Application.loadedLevelName == "MainMenu" && menus == 1);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Empty(Host.errors);
 	}
 

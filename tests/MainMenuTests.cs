@@ -62,14 +62,16 @@ public class MainMenuTests
 	}
 
 	[Theory]
-	[InlineData(0, false, true)]
-	[InlineData(-0.5f, false, false)]
-	[InlineData(0, true, false)]
-	public void APressAndReleaseOnTheButtonBoundsActivatesItDraggingOffCancels(float outside, bool dragOff, bool moves)
+	[InlineData(-1, 0, false, true)]
+	[InlineData(1, 0, false, true)]
+	[InlineData(-1, 0.5f, false, false)]
+	[InlineData(1, 0.5f, false, false)]
+	[InlineData(1, 0, true, false)]
+	public void APressAndReleaseOnTheButtonBoundsActivatesItDraggingOffCancels(float corner, float outside, bool dragOff, bool moves)
 	{
 		Levels();
 		Transform next = At("Next");
-		Host.mousePosition = Scene.OnScreen(next.position - new Vector3(0.5f, 0.5f, 0.5f)) + new Vector3(outside, outside, 0);
+		Host.mousePosition = Scene.OnScreen(next.position + Vector3.one * (corner * 0.5f)) + new Vector3(1, 1, 0) * (corner * outside);
 		Host.mouseButtons[0] = true;
 		Host.Step();
 		if (dragOff) Host.mousePosition = new Vector3(400, 300, 0);
