@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 
-// The engine stand-in is one static world, so tests run one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// Builds levels in code as the engine would load them from scene files, with the parts every game
 /// level holds: the main camera looking down on the y=0 play plane, GameController (or a
