@@ -64,8 +64,7 @@ public class IngameMenuTests
 			Scene.ClickAt(b.transform.position);
 		Scene.ClickAt(menu.confirmButton.transform.position);
 		Assert.Equal("BAA", PlayerPrefs.GetString("PlayerNameID"));
-		Assert.Equal(42, Find<HighScoreManager>().GetHighScores("Game").Single().score);
-		Assert.Contains("1) - BAA", menu.highscoreLabel.text);
+		Assert.Equal(new[] { "1) - BAA\n", "42\n" }, new[] { menu.highscoreLabel.text, menu.highscoreScoresLabel.text });
 		Assert.True(menu.restartButton.visible && !menu.newHighscoreText.enabled);
 		Scene.ClickAt(menu.restartButton.transform.position);
 		Host.Run(0.4f);
