@@ -15,7 +15,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
-		public bool loop, playOnAwake = true;
+		public bool loop;
 		public AudioClip lastPlayed;
 		public float lastOneShotVolume;
 		float started = -1;

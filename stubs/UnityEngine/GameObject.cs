@@ -55,7 +55,6 @@ namespace UnityEngine
 			return all;
 		}
 
-		public bool CompareTag(string value) { return tag == value; }
 
 		public Component AddComponent(Type type)
 		{
@@ -101,7 +100,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		static IEnumerable<GameObject> Active() { return Host.objects.Where(g => g.inScene && g.activeInHierarchy).ToArray(); }
 		public static GameObject Find(string name) { return Active().FirstOrDefault(g => g.name == name); }

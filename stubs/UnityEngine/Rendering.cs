@@ -27,7 +27,6 @@ namespace UnityEngine
 		public void SetFloat(string property, float value) { floats[property] = value; }
 		public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0; }
 		public void SetColor(string property, Color value) { if (property == "_Color") color = value; else colors[property] = value; }
-		public Color GetColor(string property) { Color c; return property == "_Color" ? color : colors.TryGetValue(property, out c) ? c : Color.black; }
 	}
 
 	public class Renderer : Component
@@ -73,6 +72,5 @@ namespace UnityEngine
 		public Material material = new Material();
 		public Color color = Color.white;
 		public TextAnchor anchor;
-		public Vector2 pixelOffset;
 	}
 }
