@@ -119,7 +119,7 @@ public static class MathHelper
 	/// </summary>
 	public static float Remap(float min, float max, float value)
 	{
-		return Mathf.Clamp01((value - min) / (max - min));
+		return Mathf.InverseLerp(min, max, value);
 	}
 	
 	public static float Smoothstep(float edge0, float edge1, float x)

@@ -55,8 +55,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length { get { return m_Keys.Length; } }
-
 		public float Evaluate(float time)
 		{
 			int n = m_Keys.Length;

@@ -15,15 +15,14 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1, pitch = 1;
-		public bool loop;
 		public AudioClip lastPlayed;
 		public float lastOneShotVolume;
-		float started = -1;
+		[System.NonSerialized] float started = -1;
 
-		/// <summary>True from Play until Stop, or until a clip that doesn't loop has played through.</summary>
+		/// <summary>True from Play until Stop or until its clip has played through.</summary>
 		public bool isPlaying
 		{
-			get { return started >= 0 && (loop || clip == null || Time.realtimeSinceStartup - started < clip.length / Mathf.Abs(pitch)); }
+			get { return started >= 0 && (clip == null || Time.realtimeSinceStartup - started < clip.length / Mathf.Abs(pitch)); }
 		}
 		public void Play()
 		{
@@ -31,7 +30,6 @@ namespace UnityEngine
 			lastPlayed = clip;
 		}
 		public void Stop() { started = -1; }
-		public void Pause() { started = -1; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1)
 		{
 			lastPlayed = clip;
@@ -48,11 +46,9 @@ namespace UnityEngine
 	{
 		public float duration = 1;
 		public bool loop;
-		float started = -1;
+		[System.NonSerialized] float started = Time.time;
 
-		public bool isPlaying { get { return started >= 0 && (loop || Time.time - started < duration); } }
-		public void Play() { started = Time.time; }
-		public void Stop() { started = -1; }
-		public void Clear() { }
+		/// <summary>It plays from its creation on (play on awake) for its duration, or on while it loops.</summary>
+		public bool isPlaying { get { return loop || Time.time - started < duration; } }
 	}
 }

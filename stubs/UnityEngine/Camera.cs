@@ -6,8 +6,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public Rect rect = new Rect(0, 0, 1, 1);
+		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f;
 
 		/// <summary>The enabled camera tagged "MainCamera".</summary>
 		public static Camera main
@@ -15,9 +14,7 @@ namespace UnityEngine
 			get { return Host.objects.Where(g => g.inScene && g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.camera).FirstOrDefault(c => c != null && c.enabled); }
 		}
 
-		public float pixelWidth { get { return Screen.width * rect.width; } }
-		public float pixelHeight { get { return Screen.height * rect.height; } }
-		public float aspect { get { return pixelWidth / pixelHeight; } }
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		/// <summary>Half the view's height at the given distance in front of the camera.</summary>
 		float HalfHeight(float distance) { return orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
@@ -25,7 +22,7 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			float h = HalfHeight(p.z);
-			float vx = (p.x - Screen.width * rect.x) / pixelWidth * 2 - 1, vy = (p.y - Screen.height * rect.y) / pixelHeight * 2 - 1;
+			float vx = p.x / Screen.width * 2 - 1, vy = p.y / Screen.height * 2 - 1;
 			return transform.position + transform.rotation * new Vector3(vx * h * aspect, vy * h, p.z);
 		}
 
@@ -33,7 +30,7 @@ namespace UnityEngine
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
 			float h = HalfHeight(local.z);
-			return new Vector3((local.x / (h * aspect) + 1) * 0.5f * pixelWidth + Screen.width * rect.x, (local.y / h + 1) * 0.5f * pixelHeight + Screen.height * rect.y, local.z);
+			return new Vector3((local.x / (h * aspect) + 1) * 0.5f * Screen.width, (local.y / h + 1) * 0.5f * Screen.height, local.z);
 		}
 
 		public Ray ScreenPointToRay(Vector3 p)

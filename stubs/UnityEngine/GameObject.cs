@@ -15,13 +15,7 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] types) : this(name, true)
-		{
-			foreach (Type type in types) AddComponent(type);
-		}
-		internal GameObject(string name, bool awaken)
+		public GameObject(string name)
 		{
 			this.name = name;
 			transform = (Transform)AddComponentQuietly(typeof(Transform));
@@ -76,7 +70,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public T[] GetComponents<T>() where T : Component { return components.OfType<T>().ToArray(); }
 		public Component GetComponentInChildren(Type type)
 		{
 			if (!activeInHierarchy) return null;
@@ -88,7 +81,7 @@ namespace UnityEngine
 			var found = new List<T>();
 			if (includeInactive || activeInHierarchy)
 			{
-				found.AddRange(GetComponents<T>());
+				found.AddRange(components.OfType<T>());
 				foreach (Transform t in transform.children) found.AddRange(t.gameObject.GetComponentsInChildren<T>(includeInactive));
 			}
 			return found.ToArray();

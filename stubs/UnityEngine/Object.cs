@@ -23,7 +23,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object obj) { if (obj) Host.toDestroy.Add(obj); }
-		public static void Destroy(Object obj, float delay) { if (obj) Host.delayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay)); }
 		public static void DestroyImmediate(Object obj) { if (obj) Host.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -73,7 +72,7 @@ namespace UnityEngine
 
 		static GameObject CloneObject(GameObject source, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			var go = new GameObject(source.name, false);
+			var go = new GameObject(source.name);
 			map[source] = go;
 			go.tag = source.tag;
 			go.layer = source.layer;

@@ -4,32 +4,17 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-	}
-
-	public struct ContactPoint
-	{
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
 	}
 
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity { get; internal set; }
-		public ContactPoint[] contacts { get; internal set; }
 	}
 
 	public abstract class Collider : Component
@@ -82,7 +67,7 @@ namespace UnityEngine
 			float t = Mathf.Max(0, -b - Mathf.Sqrt(disc));
 			if (t > maxDistance) return false;
 			Vector3 n = (ray.GetPoint(t) - worldCenter).normalized;
-			hit = new RaycastHit { collider = this, distance = t, normal = n, point = ray.GetPoint(t) - n * extra };
+			hit = new RaycastHit { collider = this, distance = t, normal = n };
 			return true;
 		}
 
@@ -130,7 +115,7 @@ namespace UnityEngine
 			Vector3 face = Mathf.Abs(Mathf.Abs(q.x) - e.x) < Mathf.Abs(Mathf.Abs(q.y) - e.y) && Mathf.Abs(Mathf.Abs(q.x) - e.x) < Mathf.Abs(Mathf.Abs(q.z) - e.z) ? new Vector3(Mathf.Sign(q.x), 0, 0)
 				: Mathf.Abs(Mathf.Abs(q.y) - e.y) < Mathf.Abs(Mathf.Abs(q.z) - e.z) ? new Vector3(0, Mathf.Sign(q.y), 0) : new Vector3(0, 0, Mathf.Sign(q.z));
 			Vector3 n = (transform.rotation * face).normalized;
-			hit = new RaycastHit { collider = this, distance = distance, normal = n, point = world - n * extra };
+			hit = new RaycastHit { collider = this, distance = distance, normal = n };
 			return true;
 		}
 
@@ -155,38 +140,32 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity = Vector3.zero, angularVelocity = Vector3.zero;
-		public float mass = 1, drag, angularDrag = 0.05f;
+		public Vector3 velocity = Vector3.zero;
+		public float mass = 1, drag;
 		public bool useGravity = true, isKinematic;
-		[System.NonSerialized] bool sleeping;
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		/// <summary>A force over one fixed step.</summary>
+		public void AddForce(Vector3 force)
 		{
-			sleeping = false;
-			bool instant = mode == ForceMode.Impulse || mode == ForceMode.VelocityChange;
-			bool perMass = mode == ForceMode.Force || mode == ForceMode.Impulse;
-			velocity += force * (instant ? 1 : Time.fixedDeltaTime) / (perMass ? mass : 1);
+			velocity += force * Time.fixedDeltaTime / mass;
 		}
 
 		/// <summary>A push away from the explosion, falling off to nothing at its radius, lifted by upwardsModifier.</summary>
-		public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
+		public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier)
 		{
 			Vector3 from = position - Vector3.up * upwardsModifier;
 			Vector3 d = transform.position - from;
 			float falloff = radius > 0 ? Mathf.Clamp01(1 - (transform.position - position).magnitude / radius) : 1;
-			AddForce((d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * force * falloff, mode);
+			AddForce((d.sqrMagnitude > 0 ? d.normalized : Vector3.up) * force * falloff);
 		}
-		public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
-		internal bool moving { get { return !isKinematic && !sleeping; } }
+		internal bool moving { get { return !isKinematic; } }
 
 		internal void Move(float dt)
 		{
 			if (!moving) return;
 			if (useGravity) velocity += Physics.gravity * dt;
 			velocity *= Mathf.Clamp01(1 - drag * dt);
-			angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
 			transform.position += velocity * dt;
-			if (angularVelocity.sqrMagnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
 		}
 	}
 
@@ -290,7 +269,6 @@ namespace UnityEngine
 			Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
 			foreach (Rigidbody body in bodies.Where(r => r).Distinct().ToArray()) body.Move(dt);
 			var now = new Dictionary<(Collider, Collider), bool>();
-			var contacts = new Dictionary<(Collider, Collider), Vector3>();
 			for (int i = 0; i < all.Length; i++)
 				for (int j = i + 1; j < all.Length; j++)
 				{
@@ -304,13 +282,12 @@ namespace UnityEngine
 					var pair = (a, b);
 					now[pair] = trigger;
 					if (trigger || depth <= 0) continue;
-					contacts[pair] = n;
 					Separate(ra, rb, n, depth);
 				}
 			foreach (var pair in touching.Keys.Where(p => !now.ContainsKey(p)).ToArray())
-				Tell(pair, touching[pair], "Exit", contacts);
+				Tell(pair, touching[pair], "Exit");
 			foreach (var pair in now)
-				Tell(pair.Key, pair.Value, touching.ContainsKey(pair.Key) ? "Stay" : "Enter", contacts);
+				Tell(pair.Key, pair.Value, touching.ContainsKey(pair.Key) ? "Stay" : "Enter");
 			touching = now;
 		}
 
@@ -334,22 +311,13 @@ namespace UnityEngine
 			else rb.velocity -= n * Vector3.Dot(rb.velocity, n);
 		}
 
-		static void Tell((Collider, Collider) pair, bool trigger, string phase, Dictionary<(Collider, Collider), Vector3> contacts)
+		static void Tell((Collider, Collider) pair, bool trigger, string phase)
 		{
 			Collider a = pair.Item1, b = pair.Item2;
 			if (!a || !b) return;
-			if (trigger)
-			{
-				Host.SendToAll(a.gameObject, "OnTrigger" + phase, b);
-				Host.SendToAll(b.gameObject, "OnTrigger" + phase, a);
-				return;
-			}
-			Vector3 n;
-			contacts.TryGetValue(pair, out n);
-			Vector3 va = a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector3.zero, vb = b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector3.zero;
-			Vector3 point = b.ClosestPointOnBounds(a.bounds.center);
-			Host.SendToAll(a.gameObject, "OnCollision" + phase, new Collision { collider = b, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = point, normal = n } } });
-			Host.SendToAll(b.gameObject, "OnCollision" + phase, new Collision { collider = a, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = point, normal = -n } } });
+			string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+			Host.SendToAll(a.gameObject, message, trigger ? (object)b : new Collision { collider = b });
+			Host.SendToAll(b.gameObject, message, trigger ? (object)a : new Collision { collider = a });
 		}
 	}
 }

@@ -21,54 +21,6 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float m01 = 2f * (x * y - w * z);
-				float m02 = 2f * (x * z + w * y);
-				float m00 = 1f - 2f * (y * y + z * z);
-				float m10 = 2f * (x * y + w * z);
-				float m11 = 1f - 2f * (x * x + z * z);
-				float m12 = 2f * (y * z - w * x);
-				float m20 = 2f * (x * z - w * y);
-				float m22 = 1f - 2f * (x * x + y * y);
-				float sx = -m12;
-				if (sx > 1f)
-					sx = 1f;
-				if (sx < -1f)
-					sx = -1f;
-				float ax = (float)Math.Asin(sx);
-				float ay;
-				float az;
-				if (Math.Abs(sx) < 0.99999f)
-				{
-					ay = (float)Math.Atan2(m02, m22);
-					az = (float)Math.Atan2(m10, m11);
-				}
-				else
-				{
-					ay = (float)Math.Atan2(-m20, m00);
-					az = 0f;
-				}
-				return new Vector3(WrapDegrees(ax * Mathf.Rad2Deg), WrapDegrees(ay * Mathf.Rad2Deg), WrapDegrees(az * Mathf.Rad2Deg));
-			}
-			set
-			{
-				this = Euler(value);
-			}
-		}
-
-		static float WrapDegrees(float a)
-		{
-			a %= 360f;
-			if (a < 0f)
-				a += 360f;
-			if (a >= 360f)
-				a -= 360f;
-			return a;
-		}
-
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			float hx = x * Mathf.Deg2Rad * 0.5f;
@@ -234,22 +186,6 @@ namespace UnityEngine
 				v.x + q.w * tx + (q.y * tz - q.z * ty),
 				v.y + q.w * ty + (q.z * tx - q.x * tz),
 				v.z + q.w * tz + (q.x * ty - q.y * tx));
-		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Quaternion))
-				return false;
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 		}
 
 		public override string ToString()

@@ -1,6 +1,4 @@
 // Engine stand-in: Ray value type, written for the game scripts in src/.
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Ray
@@ -29,11 +27,6 @@ namespace UnityEngine
 		public Vector3 GetPoint(float distance)
 		{
 			return m_Origin + m_Direction * distance;
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", m_Origin, m_Direction);
 		}
 	}
 }

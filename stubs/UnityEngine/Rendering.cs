@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector2 mainTextureScale = new Vector2(1, 1);
 		public int renderQueue = 2000;
 		Dictionary<string, float> floats = new Dictionary<string, float>();
-		Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public Material() { }
 		public Material(Material source)
@@ -21,12 +20,10 @@ namespace UnityEngine
 			mainTextureScale = source.mainTextureScale;
 			renderQueue = source.renderQueue;
 			floats = new Dictionary<string, float>(source.floats);
-			colors = new Dictionary<string, Color>(source.colors);
 		}
 
 		public void SetFloat(string property, float value) { floats[property] = value; }
 		public float GetFloat(string property) { float v; return floats.TryGetValue(property, out v) ? v : 0; }
-		public void SetColor(string property, Color value) { if (property == "_Color") color = value; else colors[property] = value; }
 	}
 
 	public class Renderer : Component
@@ -57,20 +54,13 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
-		public TextAnchor anchor;
 	}
 
 	public class GUIText : Behaviour
 	{
 		public string text = "";
-		public Material material = new Material();
-		public Color color = Color.white;
-		public TextAnchor anchor;
 	}
 }
