@@ -2,12 +2,10 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 public class BrickTests
 {
-	static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-	static T[] All<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 1e-4f, expected + " != " + actual); }
 
 	static void Load(string level)

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 /// <summary>
 /// Catch the burger for two players: each player's wave sends flying burgers across, a tapped one
@@ -91,8 +92,6 @@ public class CatchTheBurgerTests
 		c.isTrigger = true;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 	}
-
-	static T[] All<T>() { return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
 	static MovingPlateBehaviour Plate(int player) { return All<MovingPlateBehaviour>().Single(p => p.playerID == player); }
 

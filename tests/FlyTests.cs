@@ -1,12 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 public class FlyTests
 {
 	static FlyBehaviour[] Flies() { return All<FlyBehaviour>().Where(f => f.IsActive() && f.GetType() == typeof(FlyBehaviour)).ToArray(); }
-	static T[] All<T>() where T : Object { return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-	static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
 
 	/// <summary>Loads the level with a short round, lets the test set up the spawner and starts the game with a click.</summary>
 	static void Play(System.Action build, float time = 4, System.Action<SpawnFlies> setup = null)

@@ -1,11 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 public class GolfTests
 {
-	static T Find<T>() where T : Object { return Object.FindObjectOfType(typeof(T)) as T; }
-
 	static GolfBallControllerBehaviour[] Balls() { return Object.FindObjectsOfType(typeof(GolfBallControllerBehaviour)).Cast<GolfBallControllerBehaviour>().OrderBy(b => b.index).ToArray(); }
 
 	/// <summary>Holds the button down left of the ball, sweeps right across it at step units a frame and lets go.</summary>

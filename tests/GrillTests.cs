@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 using State = BurgerBehaviour.BurgerState;
 
 /// <summary>
@@ -77,8 +78,6 @@ public class GrillTests
 		t.renderer.enabled = false;
 		return t;
 	}
-
-	static T[] All<T>() { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
 	static void Start() { Host.Click(new Vector3(400, 300, 0)); }
 

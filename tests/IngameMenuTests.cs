@@ -16,7 +16,7 @@ public class IngameMenuTests
 			if (build != null) build();
 			Scene.Shared<GameController>("Game");
 			Scene.Make("Timer").AddComponent<TimeRemaining>().totalTime = 1;
-			IngameMenu menu = Find<IngameMenu>();
+			IngameMenu menu = Scene.Find<IngameMenu>();
 			if (mp)
 			{
 				Object.DestroyImmediate(menu.gameObject);
@@ -33,14 +33,14 @@ public class IngameMenuTests
 		});
 		Host.LoadLevel("Game");
 		Host.Step();
-		return Find<IngameMenu>();
+		return Scene.Find<IngameMenu>();
 	}
 
 	[Fact]
 	public void StartPausePowerUpGameOverNameEntryAndRestart()
 	{
 		IngameMenu menu = Game();
-		GameController game = Find<GameController>();
+		GameController game = Scene.Find<GameController>();
 		Assert.True(menu.gameStartedText.enabled && menu.swatIconTexture.renderer.enabled && !game.gameStarted);
 		Host.Click(Middle);
 		Host.Run(0.3f);
@@ -55,7 +55,7 @@ public class IngameMenuTests
 		Assert.InRange(menu.powerUpTexture.renderer.sharedMaterial.GetFloat("_Cutoff"), 0.4f, 0.6f);
 		Host.Run(0.3f);
 		Assert.False(menu.powerUpTexture.renderer.enabled);
-		Find<ScoreManager>().AddScore(42);
+		Scene.Find<ScoreManager>().AddScore(42);
 		Host.Run(1.2f);
 		Assert.True(game.IsGameOver() && menu.gameOverText.renderer.enabled && menu.newHighscoreText.enabled && menu.confirmButton.visible && !menu.restartButton.visible);
 		Assert.Contains("Score: 42", menu.gameOverText.text);
@@ -68,8 +68,8 @@ public class IngameMenuTests
 		Assert.True(menu.restartButton.visible && !menu.newHighscoreText.enabled);
 		Scene.ClickAt(menu.restartButton.transform.position);
 		Host.Run(0.4f);
-		Assert.True(Application.loadedLevelName == "Game" && Find<GameController>() != game && Time.timeScale == 1);
-		menu = Find<IngameMenu>();
+		Assert.True(Application.loadedLevelName == "Game" && Scene.Find<GameController>() != game && Time.timeScale == 1);
+		menu = Scene.Find<IngameMenu>();
 		Host.Click(Middle);
 		Host.Click(MenuButton);
 		Scene.ClickAt(menu.quitConfirmButton.transform.position);
@@ -86,13 +86,13 @@ public class IngameMenuTests
 			HighScoreManager scores = Scene.Make("Scores").AddComponent<HighScoreManager>();
 			for (int i = 1; i <= 10; i++) scores.AddHighScore(new HighScoreEntry { gameName = "Game", playerName = "P" + i, score = i * 10 });
 		});
-		Find<ScoreManager>().AddScore(5);
+		Scene.Find<ScoreManager>().AddScore(5);
 		Host.Click(Middle);
 		foreach (KeyCode key in new[] { KeyCode.Escape, KeyCode.Escape, KeyCode.P, KeyCode.P })
 		{
 			bool paused = menu.pauseRoot.gameObject.active;
 			Press(key);
-			Assert.True(Find<GameController>().IsPaused() != paused && menu.pauseRoot.gameObject.active != paused);
+			Assert.True(Scene.Find<GameController>().IsPaused() != paused && menu.pauseRoot.gameObject.active != paused);
 		}
 		Host.Run(1.2f);
 		Assert.StartsWith("1) - P10\n2) - P9\n", menu.highscoreLabel.text);
@@ -121,7 +121,7 @@ public class IngameMenuTests
 		menu.isResultBasedOnScore = byScore;
 		menu.winningPlayerID = winner;
 		Host.Click(Middle);
-		ScoreManager scores = Find<ScoreManager>();
+		ScoreManager scores = Scene.Find<ScoreManager>();
 		scores.SetMultiplier(2.5f);
 		scores.AddScore(first * 2 / 5, 0);
 		scores.AddScore(second * 2 / 5, 1);

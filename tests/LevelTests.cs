@@ -31,16 +31,16 @@ public class LevelTests
 		Assert.Equal(new Vector3(0, 0, 2), At("sound").position);
 		foreach (string button in new[] { "musicDown", "musicUp", "musicUp", "musicUp", "soundDown" }) ClickOn(button);
 		Host.Step();
-		AudioController audio = Find<AudioController>();
+		AudioController audio = Scene.Find<AudioController>();
 		Assert.Equal(new[] { 0.25f, 1, 0.125f }, new[] { audio.audioVolume, audio.musicVolume, audio.audioAudioSource.lastOneShotVolume });
 		Assert.Equal(new Vector3(-2, 0, 2), At("sound").position);
 		Assert.Equal(new Vector3(4, 0, -2), At("music").position);
-		Find<GameController>().LoadLevel("MainMenu");
+		Scene.Find<GameController>().LoadLevel("MainMenu");
 		Host.Run(0.4f);
 		Host.Reset();
 		Host.RegisterLevel("OptionsMenu", () => Menu());
 		Host.LoadLevel("OptionsMenu");
-		Assert.Equal(new[] { 0.25f, 1 }, new[] { Find<AudioController>().audioVolume, Find<AudioController>().musicVolume });
+		Assert.Equal(new[] { 0.25f, 1 }, new[] { Scene.Find<AudioController>().audioVolume, Scene.Find<AudioController>().musicVolume });
 		FlySwatterAudioListener listener = Scene.Make("Listener").AddComponent<FlySwatterAudioListener>();
 		listener.volume = 1.5f;
 		Host.Step();
@@ -62,7 +62,7 @@ public class LevelTests
 			Scene.Make("Timer").AddComponent<TimeRemaining>().totalTime = 0.5f;
 		});
 		Host.LoadLevel("MainMenu");
-		AudioController audio = Find<AudioController>();
+		AudioController audio = Scene.Find<AudioController>();
 		AudioSource playing = audio.menuMusicAudioSource;
 		Host.Run(0.2f);
 		Assert.InRange(playing.volume, 0.2f, 0.35f);
@@ -70,7 +70,7 @@ public class LevelTests
 		Assert.Equal(0.5f, playing.volume, 3);
 		foreach (string level in new[] { "Tutorial", "Game" })
 		{
-			Find<GameController>().LoadLevel(level);
+			Scene.Find<GameController>().LoadLevel(level);
 			Host.Run(0.3f);
 			Assert.True(Application.loadedLevelName == "Proxy" && playing.isPlaying);
 			Host.Run(0.4f);
@@ -81,7 +81,7 @@ public class LevelTests
 		}
 		Host.Click(new Vector3(400, 300, 0));
 		Host.Run(1);
-		Assert.True(Find<GameController>().IsGameOver() && audio.tutorialMusicAudioSource.isPlaying && !playing.isPlaying);
+		Assert.True(Scene.Find<GameController>().IsGameOver() && audio.tutorialMusicAudioSource.isPlaying && !playing.isPlaying);
 		Assert.Empty(Host.errors);
 	}
 
@@ -106,8 +106,8 @@ public class LevelTests
 		Host.LoadLevel("Start");
 		Host.Click(new Vector3(420, 500, 0));
 		Host.Step(6);
-		Renderer overlay = Find<GameController>().overlay.renderer;
-		Assert.True(overlay.enabled && Find<GameController>().loadingLevel && overlay.material.renderQueue == 5001);
+		Renderer overlay = Scene.Find<GameController>().overlay.renderer;
+		Assert.True(overlay.enabled && Scene.Find<GameController>().loadingLevel && overlay.material.renderQueue == 5001);
 		Assert.InRange(overlay.material.color.a, 0.3f, 0.6f);
 		Host.Run(0.3f);
 		Assert.True(proxied && Application.loadedLevelName == "MainMenu" && GameObject.Find("Kept") && GameObject.Find("StaysWithKept"));
@@ -163,7 +163,7 @@ public class LevelTests
 				typeof(TwitterMenuBehaviour).GetField(rects[i]).SetValue(menu, new ScalableMenuRect { position = new Vector2(400, 100 + 100 * i) });
 		});
 		Host.LoadLevel("Twitter");
-		TwitterController twitter = Find<TwitterController>();
+		TwitterController twitter = Scene.Find<TwitterController>();
 		System.Action<int> click = i => Host.Click(new Vector3(400, 500 - 100 * i, 0));
 		click(0);
 		Assert.StartsWith("https://api.twitter.com/oauth/authorize?oauth_token=", Host.openedUrls.Single());

@@ -42,7 +42,7 @@ public class MainMenuTests
 		Assert.Equal(new Vector3(0, 0, 4), At("Node").position);
 		Assert.Equal(4, PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSMainMenu.z"));
 		ClickOn("Play");
-		Assert.Equal("Click", Find<AudioController>().audioAudioSource.lastPlayed.name);
+		Assert.Equal("Click", Scene.Find<AudioController>().audioAudioSource.lastPlayed.name);
 		Host.Run(0.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Host.Run(0.3f);
@@ -94,7 +94,7 @@ public class MainMenuTests
 			Host.Run(0.6f);
 		}
 		Assert.Equal(new Vector3(0, 0, 1), At("Node").position);
-		Assert.True(Find<BackAndForwardButton>().showingGrill);
+		Assert.True(Scene.Find<BackAndForwardButton>().showingGrill);
 		Assert.Equal(new[] { 0f, 1f }, new[] { "x", "z" }.Select(a => PlayerPrefs.GetFloat("MAIN_MENU_NODE_POSMainMenu." + a)));
 		Assert.Empty(Host.errors);
 	}
@@ -138,7 +138,7 @@ public class MainMenuTests
 		Reset();
 		Host.RegisterLevel("MainMenuGolf", () => Menu().gameObject.AddComponent<DebugMenu>());
 		Host.LoadLevel("MainMenuGolf");
-		DebugMenu debug = Find<DebugMenu>();
+		DebugMenu debug = Scene.Find<DebugMenu>();
 		for (int i = 0; i < 4; i++) Host.touches.Add(new Touch { fingerId = i, position = new Vector2(100 * i, 100) });
 		Host.Step(3);
 		Assert.True(debug.activated);

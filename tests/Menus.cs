@@ -4,7 +4,6 @@ using UnityEngine;
 /// <summary>Helpers for the menu tests: finds, key presses, the "Proxy" and "MainMenu" levels, menu buttons.</summary>
 static class Menus
 {
-	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType(typeof(T)) as T; }
 	public static Transform At(string name) { return GameObject.Find(name).transform; }
 	public static void ClickOn(string name) { Scene.ClickAt(At(name).position); }
 	public static void Press(KeyCode key) { Host.keys.Add(key); Host.Step(); Host.keys.Clear(); Host.Step(); }

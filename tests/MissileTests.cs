@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 public class MissileTests
 {
-	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType(typeof(T)) as T; }
 	static T[] Active<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Where(r => r.GetType() == typeof(T)).ToArray(); }
 	static CityBehaviour[] Cities() { return GameObject.FindGameObjectsWithTag("Target").Select(c => c.GetComponent<CityBehaviour>()).ToArray(); }
 	static ScoreManager Score() { return Find<ScoreManager>(); }

@@ -1,11 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 public class MoleTests
 {
-	static T[] All<T>() where T : Object { return Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-	static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
 	static MoleBehaviour[] Up() { return All<MoleBehaviour>().Where(m => m.collider.enabled).ToArray(); }
 	/// <summary>A target that can be hit: its collider on in two frames (a target taken from the pool has it on until its Start).</summary>
 	static MoleBehaviour Risen()
