@@ -14,16 +14,14 @@ static class Program
 		Host.RegisterLevel(FlyLevel.Name, FlyLevel.Build);
 		Host.LoadLevel(FlyLevel.Name);
 		Host.Click(new Vector3(400, 300, 0));
-		var game = (GameController)UnityEngine.Object.FindObjectOfType(typeof(GameController));
+		GameController game = Scene.Find<GameController>();
 		while (!game.IsGameOver())
 		{
 			Host.Run(1);
-			FlyBehaviour fly = UnityEngine.Object.FindObjectsOfType(typeof(FlyBehaviour)).Cast<FlyBehaviour>()
-				.FirstOrDefault(f => f.IsActive() && new Rect(50, 50, 650, 450).Contains(Scene.OnScreen(f.transform.position)));
+			FlyBehaviour fly = Scene.All<FlyBehaviour>().FirstOrDefault(f => f.IsActive() && new Rect(50, 50, 650, 450).Contains(Scene.OnScreen(f.transform.position)));
 			if (fly != null) Scene.ClickAt(fly.transform.position);
 		}
 		Host.Step(2);
-		var menu = (IngameMenu)UnityEngine.Object.FindObjectOfType(typeof(IngameMenu));
-		Console.WriteLine(menu.gameOverText.text);
+		Console.WriteLine(Scene.Find<IngameMenu>().gameOverText.text);
 	}
 }
