@@ -52,25 +52,19 @@ namespace UnityEngine
 
 		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
-			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			if (source == null)
-			{
-				Object copy = (Object)Activator.CreateInstance(original.GetType(), original);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>();
-			var pairs = new List<KeyValuePair<Component, Component>>();
-			GameObject root = CloneObject(source, null, map, pairs);
+			GameObject root = CloneObject(source, null, map);
 			root.name = source.name + "(Clone)";
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
-			foreach (var pair in pairs) CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
+			foreach (var pair in map.ToArray())
+				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
 			Host.Awaken(root);
 			return original is GameObject ? (Object)root : (Object)map[original];
 		}
 
-		static GameObject CloneObject(GameObject source, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
+		static GameObject CloneObject(GameObject source, Transform parent, Dictionary<object, object> map)
 		{
 			var go = new GameObject(source.name);
 			map[source] = go;
@@ -85,13 +79,8 @@ namespace UnityEngine
 			t.localScale = source.transform.localScale;
 			map[source.transform] = t;
 			foreach (Component c in source.components)
-			{
-				if (c is Transform) continue;
-				Component copy = go.AddComponentQuietly(c.GetType());
-				map[c] = copy;
-				pairs.Add(new KeyValuePair<Component, Component>(c, copy));
-			}
-			foreach (Transform child in source.transform.children) CloneObject(child.gameObject, t, map, pairs);
+				if (!(c is Transform)) map[c] = go.AddComponentQuietly(c.GetType());
+			foreach (Transform child in source.transform.children) CloneObject(child.gameObject, t, map);
 			return go;
 		}
 
