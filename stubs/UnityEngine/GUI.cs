@@ -5,7 +5,7 @@ namespace UnityEngine
 
 	public class GUISkin : Object
 	{
-		public GUIStyle button = new GUIStyle(), label = new GUIStyle(), textField = new GUIStyle(), box = new GUIStyle();
+		public GUIStyle button = new GUIStyle();
 	}
 
 	public static class GUI

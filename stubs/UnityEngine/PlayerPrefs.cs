@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
-		public static void Save()
+		static void Save()
 		{
 			File.WriteAllLines(Host.playerPrefsPath, Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + p.Key + "\t" +
 				string.Format(CultureInfo.InvariantCulture, "{0}", p.Value).Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\t", "\\t")));
