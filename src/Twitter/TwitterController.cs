@@ -75,10 +75,6 @@ public class TwitterController : MonoBehaviour {
 
 	/// <summary>Posts the text with the kept access token.</summary>
 	public void PostTweet(string text) {
-		if (!IsTwitterAvailable()) {
-			Debug.LogWarning("Twitter: not registered");
-			return;
-		}
 		API.PostTweet(text, consumerKey, consumerSecret, accessToken, new PostTweetCallback(OnPostTweet).Invoke);
 	}
 
