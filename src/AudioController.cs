@@ -127,10 +127,10 @@ public class AudioController : MonoBehaviour {
 			float startTime = Time.realtimeSinceStartup;
 			// While the cross fade hasn't finished...
 			while (time < crossFadeTime) {
-				// Real time keeps the fade running when timeScale is 0; factor can exceed 1 on the
+				// Real time keeps the fade running when timeScale is 0; factor is held at 1 on the
 				// last step.
 				time = Time.realtimeSinceStartup - startTime;
-				float factor = time / crossFadeTime;
+				float factor = Mathf.Min(time / crossFadeTime, 1f);
 				if (currentlyPlaying) {
 					currentlyPlaying.volume = musicVolume * (1f - factor);
 				}

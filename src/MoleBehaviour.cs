@@ -37,6 +37,7 @@ public class MoleBehaviour : GenericGameBehaviour
 	
 	public int scoreValue = 10;
 	public int clicksRequired = 1;
+	protected int health;
 	
 	public float onAppearVolume = 1.0f;
 	public float onHitVolume = 1.0f;
@@ -65,6 +66,8 @@ public class MoleBehaviour : GenericGameBehaviour
 		if (started == true)
 		{	
 			base.Initialize();
+			
+			health = clicksRequired;
 		
 			flyTransform.renderer.enabled = false;
 			// Hidden and untouchable until UpdateSize has waited flySpawnDelay.
@@ -164,11 +167,9 @@ public class MoleBehaviour : GenericGameBehaviour
 	{
 		ESUtilities.GetObjectOfType<AudioController>().PlaySound(onHitSound,onHitVolume);
 		
-		// This is a per-instance count and is never restored, so a reused target needs fewer taps
-		// or may fall with one.
-		clicksRequired--;
+		health--;
 		
-		if (clicksRequired <= 0)
+		if (health <= 0)
 		{
 			// Deactivate stops the coroutines first so the shrink cannot call Deactivate again.
 			Deactivate();

@@ -78,6 +78,7 @@ public class LevelTests
 			Assert.False(playing.isPlaying);
 			playing = level == "Game" ? audio.ingameMusicAudioSource : audio.tutorialMusicAudioSource;
 			Assert.True(playing.isPlaying);
+			Assert.Equal(audio.musicVolume, playing.volume);
 		}
 		Host.Click(new Vector3(400, 300, 0));
 		Host.Run(1);

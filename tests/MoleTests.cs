@@ -57,19 +57,24 @@ public class MoleTests
 		Host.Run(0.6f);
 		MoleBehaviour target = Risen();
 		ScoreManager score = Find<ScoreManager>();
-		for (int i = 1; i < clicks; i++)
+		// The second use is the same target taken again from the pool: it needs all its clicks again.
+		for (int use = 0; use < 2; use++)
 		{
+			for (int i = 0; i < 600 && !(target.gameObject.active && target.collider.enabled); i++) Host.Step();
+			for (int i = 1; i < clicks; i++)
+			{
+				Scene.ClickAt(target.transform.position);
+				Assert.True(target.gameObject.active && score.GetScore() == use * value);
+			}
 			Scene.ClickAt(target.transform.position);
-			Assert.True(target.gameObject.active && score.GetScore() == 0);
+			Assert.Equal((use + 1) * value, score.GetScore());
+			Assert.False(target.gameObject.active);
+			Renderer splash = Find<SplashScreenBehaviour>().renderer;
+			Host.Step(10);
+			Assert.Equal(bombs > 0, splash.material.color.a > 0.1f);
+			Host.Run(2);
+			Assert.Equal(0, splash.material.color.a);
 		}
-		Scene.ClickAt(target.transform.position);
-		Assert.Equal(value, score.GetScore());
-		Assert.False(target.gameObject.active);
-		Renderer splash = Find<SplashScreenBehaviour>().renderer;
-		Host.Step(10);
-		Assert.Equal(bombs > 0, splash.material.color.a > 0.1f);
-		Host.Run(2);
-		Assert.Equal(0, splash.material.color.a);
 		Assert.Empty(Host.errors);
 	}
 
