@@ -108,17 +108,22 @@ public class CatchTheBurgerTests
 				Mathf.Abs(f.transform.position.x - Plate(player).transform.position.x) is float d && (overPlate ? d < 0.3f : d > 5));
 		}
 		at = flying.transform.position;
-		Host.touches.Add(new Touch { fingerId = 0, position = Scene.OnScreen(at) });
+		Tap(Scene.OnScreen(at));
+		return flying;
+	}
+
+	static void Tap(Vector3 screenPosition)
+	{
+		Host.touches.Add(new Touch { fingerId = 0, position = screenPosition });
 		Host.Step();
 		Host.touches.Clear();
-		return flying;
 	}
 
 	[Fact]
 	public void ATappedBurgerCaughtOnItsPlayersPlateScoresAndTheTimeDecidesTheWinner()
 	{
 		Load();
-		Host.Click(new Vector3(400, 300, 0));
+		Tap(new Vector3(400, 300, 0));
 		Vector3 at;
 		FlyingBurgerBehaviour flying = TapFlyingBurger(0, out at);
 		FallingBurgerBehaviour falling = All<FallingBurgerBehaviour>().Single();

@@ -148,6 +148,7 @@ public class MainMenuTests
 		Host.touches.AddRange(fingers);
 		Host.Step();
 		Assert.False(debug.activated);
+		Host.touches.Clear();
 		Press(KeyCode.F);
 		Host.Click(new Vector3(550, 250, 0));
 		Host.Run(0.4f);

@@ -39,6 +39,8 @@ namespace UnityEngine
 		{
 			var now = new HashSet<KeyCode>(Host.keys);
 			for (int i = 0; i < 3; i++) if (Host.mouseButtons[i]) now.Add(KeyCode.Mouse0 + i);
+			// As the engine does, the first touch also acts as the mouse: button 0 held, the mouse at that touch (mousePosition).
+			if (Host.touches.Count > 0) now.Add(KeyCode.Mouse0);
 			down = new HashSet<KeyCode>(now.Except(held));
 			up = new HashSet<KeyCode>(held.Except(now));
 			held = now;
@@ -61,7 +63,7 @@ namespace UnityEngine
 			current = touches.ToArray();
 		}
 
-		public static Vector3 mousePosition { get { return Host.mousePosition; } }
+		public static Vector3 mousePosition { get { return current.Length > 0 ? (Vector3)current[0].position : Host.mousePosition; } }
 		public static string inputString { get; private set; }
 		public static bool anyKey { get { return held.Count > 0; } }
 		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
