@@ -57,6 +57,7 @@ public class MoleTests
 		Host.Run(0.6f);
 		MoleBehaviour target = Risen();
 		ScoreManager score = Find<ScoreManager>();
+		Renderer splash = Find<SplashScreenBehaviour>().renderer;
 		// The second use is the same target taken again from the pool: it needs all its clicks again.
 		for (int use = 0; use < 2; use++)
 		{
@@ -69,7 +70,6 @@ public class MoleTests
 			Scene.ClickAt(target.transform.position);
 			Assert.Equal((use + 1) * value, score.GetScore());
 			Assert.False(target.gameObject.active);
-			Renderer splash = Find<SplashScreenBehaviour>().renderer;
 			Host.Step(10);
 			Assert.Equal(bombs > 0, splash.material.color.a > 0.1f);
 			Host.Run(2);

@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			var now = new HashSet<KeyCode>(Host.keys);
 			for (int i = 0; i < 3; i++) if (Host.mouseButtons[i]) now.Add(KeyCode.Mouse0 + i);
-			// As the engine does, the first touch also acts as the mouse: button 0 held, the mouse at that touch (mousePosition).
+			// As the engine does, the first touch also acts as the mouse: button 0 held, mousePosition at that touch.
 			if (Host.touches.Count > 0) now.Add(KeyCode.Mouse0);
 			down = new HashSet<KeyCode>(now.Except(held));
 			up = new HashSet<KeyCode>(held.Except(now));
