@@ -165,6 +165,9 @@ public class BurgerCookingOrderBehaviour : GenericGameBehaviour
 		miniMustard.renderer.enabled = false;
 		miniBunBottom.renderer.enabled = false;
 		
+		// Reset before GenerateOrder, so the ingredient cap counts only this order's toppings.
+		currentNumberOfIngredients = 0;
+		
 		if(started) {
 			descriptionRootNode.transform.localScale = new Vector3(1, 1, 1);
 			GenerateOrder();
@@ -175,11 +178,8 @@ public class BurgerCookingOrderBehaviour : GenericGameBehaviour
 			descriptionRootNode.transform.localScale = new Vector3(0, 0, 0);
 		}
 		
-		// Reset after GenerateOrder, so the ingredient cap applies only to the next order, not
-		// this one.
 		currentOrderTime = 0;
 		completion = 0;
-		currentNumberOfIngredients = 0;
 	}
 	
 	public override void Update ()

@@ -208,6 +208,9 @@ public class BurgerGameMovable : GenericGameBehaviour {
 				// With no docking area under it, the object returns to where it was last placed.
 				if(inDockingArea>0){
 					
+					// A plate met on an earlier drop no longer counts.
+					lastActivePlate=null;
+					
 					// Picks the nearest overlapping area by squared distance, which orders the
 					// same as true distance without a square root.
 					float closestDistance=Mathf.Infinity;
@@ -226,11 +229,9 @@ public class BurgerGameMovable : GenericGameBehaviour {
 								lastActivePlate=dockingArea.gameObject.GetComponentInChildren<BurgerGamePlate>();
 							}else if(dockingArea.tag=="AlternativeTarget"){
 								BurgerGameGrill grill=dockingArea.gameObject.GetComponentInChildren<BurgerGameGrill>();
-								// An occupied grill is never chosen as the target, but a grill
-								// found on an earlier drop stays in lastFoundGrill.
-								if(grill.occupied==false){
-									lastFoundGrill=grill;
-								}
+								// The closest grill is the target even when occupied, so the
+								// object never docks on one grill while taking another.
+								lastFoundGrill=grill;
 							}
 						}
 						
@@ -254,9 +255,13 @@ public class BurgerGameMovable : GenericGameBehaviour {
 							Dock ();
 							HandleMoveToGrill();
 						}else{
-							// The chosen grill was taken in the meantime, so the object goes back
-							// to its previous spot.
+							// The chosen grill is taken, so the object goes back to its previous
+							// spot and keeps the grill it stood on, if any.
 							transform.localPosition=originalPosition;
+							lastFoundGrill=previousActiveGrill;
+							if(previousActiveGrill){
+								previousActiveGrill.occupied=true;
+							}
 						}
 					}
 					
@@ -289,8 +294,8 @@ public class BurgerGameMovable : GenericGameBehaviour {
 			}else if(canBeMovedToGrill && other.tag=="AlternativeTarget"){
 				BurgerGameGrill grill=other.GetComponent<BurgerGameGrill>();
 				
-				// Only free grills count as docking areas; the same check on exit keeps
-				// inDockingArea balanced unless a grill's occupied flag changes while overlapping.
+				// Only free grills count as docking areas; on exit a grill is uncounted if it
+				// was counted, even when it has been occupied since.
 				if(grill && grill.occupied==false){
 					inDockingArea++;
 					activeDockingAreas.Add(other.transform);
@@ -317,6 +322,9 @@ public class BurgerGameMovable : GenericGameBehaviour {
 		if(previousActiveGrill && previousActiveGrill.occupied){
 			previousActiveGrill.occupied=false;	
 		}
+		// The grill is left for good, so Initialize on reuse must not free it again.
+		previousActiveGrill=null;
+		lastFoundGrill=null;
 		
 		audioController.PlaySound(moveToPlateSound,moveToPlateVolume);
 	}
@@ -341,7 +349,7 @@ public class BurgerGameMovable : GenericGameBehaviour {
 			}else if(canBeMovedToGrill && other.tag=="AlternativeTarget"){
 				BurgerGameGrill grill=other.GetComponent<BurgerGameGrill>();
 				
-				if(grill && grill.occupied==false){
+				if(grill && activeDockingAreas.Contains(other.transform)){
 					
 					inDockingArea--;
 					activeDockingAreas.Remove(other.transform);
@@ -371,6 +379,9 @@ public class BurgerGameMovable : GenericGameBehaviour {
 		if(lastFoundGrill){
 			lastFoundGrill.occupied=false;
 		}
+		// The grill is left for good, so Initialize on reuse must not free it again.
+		previousActiveGrill=null;
+		lastFoundGrill=null;
 		
 		audioController.PlaySound(moveToTrashSound,moveToTrashVolume);
 	}

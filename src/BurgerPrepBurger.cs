@@ -44,6 +44,10 @@ public class BurgerPrepBurger : BurgerPrepIngredient {
 		scaleFactor=0.0f;
 		numberOfHitsTaken=0;
 		
+		burgerBall.renderer.enabled=true;
+		burgerMid.renderer.enabled=false;
+		burgerFlat.renderer.enabled=false;
+		
 		
 		// A zero originalSize means Start has not run yet, and scaling toward it would shrink the
 		// patty to nothing.

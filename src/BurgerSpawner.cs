@@ -18,10 +18,11 @@ public class BurgerSpawner : Spawner
 		lastSpawnedObject = SpawnPrefab();
 		while(true)
 		{
-			// A missing object is only logged, and the next line will then fail.
+			// A missing object (the last burger was destroyed) is logged and spawned anew.
 			if(!lastSpawnedObject)
 			{
 				Debug.LogError("cannot instatiate object");
+				lastSpawnedObject = SpawnPrefab();
 			}
 			burger = lastSpawnedObject.GetComponent<BurgerBehaviour>();
 			Vector3 lastBurgerPosition = lastSpawnedObject.position;

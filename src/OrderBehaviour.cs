@@ -93,14 +93,14 @@ public class OrderBehaviour : GenericGameBehaviour
 			}
 			DestroyGameBehaviour();
 			scoreManager.AddScore(10);
+			AudioController ac2= ESUtilities.GetObjectOfType<AudioController>();	
+			ac2.PlaySound(onBurgerDoneSound, onBurgerDoneVolume);
 		}
 		else
 		{
 			AudioController ac = ESUtilities.GetObjectOfType<AudioController>();	
 			ac.PlaySound(onConsumerAngrySound, onConsumerAngryVolume);
 		}
-		AudioController ac2= ESUtilities.GetObjectOfType<AudioController>();	
-		ac2.PlaySound(onBurgerDoneSound, onBurgerDoneVolume);
 	}
 	
 	/// <summary>

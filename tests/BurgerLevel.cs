@@ -83,7 +83,7 @@ static class BurgerLevel
 
 	static Transform[] Parts(Transform parent) { return new[] { Scene.Visual("A", parent), Scene.Visual("B", parent), Scene.Visual("C", parent) }; }
 
-	static GameObject Area(string name, string tag, Vector3 position, Vector3 size)
+	public static GameObject Area(string name, string tag, Vector3 position, Vector3 size)
 	{
 		GameObject go = Scene.Make(name, null, position);
 		go.tag = tag;

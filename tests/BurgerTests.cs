@@ -24,13 +24,16 @@ public class BurgerTests
 		Scene.ClickAt(new Vector3(-3, 0, -5));
 	}
 
-	static void Drag(Vector3 from, Vector3 to)
+	static void Drag(Vector3 from, params Vector3[] path)
 	{
 		Host.mousePosition = Scene.OnScreen(from);
 		Host.mouseButtons[0] = true;
 		Host.Step(2);
-		Host.mousePosition = Scene.OnScreen(to);
-		Host.Step(3);
+		foreach (Vector3 to in path)
+		{
+			Host.mousePosition = Scene.OnScreen(to);
+			Host.Step(3);
+		}
 		Host.mouseButtons[0] = false;
 		Host.Step(2);
 	}
@@ -52,7 +55,7 @@ public class BurgerTests
 	[Fact]
 	public void GrilledBunPattyBunOnAPlateCompletesTheOrder()
 	{
-		Load();
+		Load(() => One<BurgerCookingGame>().startingBurgers = 4);
 		BurgerGamePlate plate = One<BurgerGamePlate>();
 		BurgerGameBurger bottom = Serve(BurgerLevel.Bun);
 		BurgerGameBurger patty = At<BurgerGameBurger>(BurgerLevel.Patty);
@@ -62,11 +65,12 @@ public class BurgerTests
 		Assert.True(Shown(patty.textureRaw));
 		Host.Run(0.6f);
 		Assert.True(Shown(patty.textureCooked) && !Shown(patty.textureRaw));
-		Assert.Equal("1x", Count("Burgers"));
+		Assert.Equal("3x", Count("Burgers"));
 		Assert.NotEqual(patty, At<BurgerGameBurger>(BurgerLevel.Patty));
 		Drag(Grill, Plate);
 		Assert.False(One<BurgerGameGrill>().occupied);
 		BurgerGameBurger top = Serve(BurgerLevel.Bun);
+		Drag(BurgerLevel.Patty, Grill); // the next patty grills
 		Assert.Equal(plate.transform, patty.transform.parent);
 		Assert.True(Shown(((BurgerGameBun)top).textureCookedBurgerTop) && !Shown(top.textureCooked));
 		Assert.True(Shown(bottom.textureCooked) && !Shown(((BurgerGameBun)bottom).textureCookedBurgerTop));
@@ -84,6 +88,10 @@ public class BurgerTests
 		Assert.Equal(score.ToString(), Count("Score"));
 		Assert.True(One<BurgerCookingGame>().progressBar.localScale.x > 0.6f);
 		Assert.Equal(One<BurgerCookingGame>().green, One<BurgerCookingGame>().progressBar.renderer.material.color);
+		// The served patty, taken again by the dispenser, leaves the grill to the next one.
+		Drag(BurgerLevel.Patty, Plate);
+		Assert.True(patty.gameObject.active);
+		Assert.True(One<BurgerGameGrill>().occupied);
 		Assert.Empty(Host.errors);
 	}
 
@@ -105,6 +113,42 @@ public class BurgerTests
 		Serve(BurgerLevel.Bun);
 		Drag(Plate, BurgerLevel.Order);
 		Assert.False(order.gameObject.active);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void APattyDocksWhereItIsDroppedAndLeavesGrillsRight()
+	{
+		BurgerGameGrill second = null;
+		Vector3 next = Grill + new Vector3(1.4f, 0, 0), far = new Vector3(-3, 0, 5);
+		Load(() =>
+		{
+			One<BurgerGamePlate>().maxNumberOfIngredients = 1;
+			second = BurgerLevel.Area("Grill2", "AlternativeTarget", next, new Vector3(2, 4, 2)).AddComponent<BurgerGameGrill>();
+		});
+		BurgerGameGrill first = One<BurgerGameGrill>();
+		Drag(BurgerLevel.Bun, Plate);
+		BurgerGameBurger patty = At<BurgerGameBurger>(BurgerLevel.Patty);
+		// The full plate sends it back; over the second grill alone, then dropped on the first (it
+		// still overlaps the second), it docks there, and put back in place it keeps that grill.
+		Drag(BurgerLevel.Patty, Plate);
+		Assert.Equal(BurgerLevel.Patty, patty.transform.position);
+		Drag(BurgerLevel.Patty, Grill + new Vector3(2, 0, 0), Grill);
+		Assert.Equal(new Vector3(Grill.x, 1, Grill.z), patty.transform.position);
+		Drag(Grill, Grill);
+		Assert.Equal(new Vector3(Grill.x, 1, Grill.z), patty.transform.position);
+		Assert.True(first.occupied && !second.occupied);
+		// Moved to the second grill, then dropped over empty space, it goes back to the second.
+		Drag(Grill, Grill + new Vector3(2, 0, 0));
+		Assert.True(second.occupied && !first.occupied);
+		Drag(next, far);
+		Assert.Equal(new Vector3(next.x, 1, next.z), patty.transform.position);
+		Assert.True(second.occupied && !first.occupied);
+		// Dropped nearest the grill another patty has taken since, it goes back to its own.
+		Drag(BurgerLevel.Patty, Grill);
+		Drag(next, Grill);
+		Assert.Equal(new Vector3(next.x, 1, next.z), patty.transform.position);
+		Assert.True(second.occupied && first.occupied);
 		Assert.Empty(Host.errors);
 	}
 
@@ -260,6 +304,7 @@ public class BurgerTests
 		Assert.NotEqual(onion.transform.position, onion.vegetableParts[1].position);
 		Host.Run(1.5f);
 		Assert.False(ball.gameObject.active);
+		Assert.True(Shown(ball.burgerBall) && !Shown(ball.burgerFlat) && ball.transform.localScale == Vector3.one);
 		Assert.Equal(new[] { "1x", "6x", "5x", "3x" }, new[] { Count("Burgers"), Count("Buns"), Count("Onions"), Count("Tomatos") });
 		ToBelt();
 		Assert.Equal(0, Camera.main.transform.position.x);
