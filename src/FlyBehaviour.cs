@@ -77,6 +77,7 @@ public class FlyBehaviour : GenericGameBehaviour {
 
 	protected float colliderSizeMultiplier = 1;
 	protected float originalColliderRadius = 1;
+	protected float originalPitch = 1;
 
 	public FloatingNumbersBehaviour floatingNumbersPrefab;
 
@@ -98,6 +99,7 @@ public class FlyBehaviour : GenericGameBehaviour {
 		}
 
 		this.screenArea = GameObject.FindGameObjectWithTag("Area").transform;
+		this.originalPitch = this.audio.pitch;
 		this.Initialize();
 		StartCoroutine(LoopUpdate());
 	}
@@ -115,10 +117,10 @@ public class FlyBehaviour : GenericGameBehaviour {
 		this.SelectMode();
 		this.GenerateDirection();
 		this.GenerateSettings();
-		// Pitch is shifted relative to its current value, so each reactivation of a pooled fly
-		// drifts it further by up to 0.2 either way.
-		this.audio.pitch += UnityEngine.Random.Range(-0.2f, 0.2f);
+		// Pitch is shifted from the prefab's pitch by up to 0.2 either way on each activation.
+		this.audio.pitch = this.originalPitch + UnityEngine.Random.Range(-0.2f, 0.2f);
 		this.suppressMovement = false;
+		this.enteredScreen = false;
 	}
 
 	public override void Update () {
@@ -161,8 +163,8 @@ public class FlyBehaviour : GenericGameBehaviour {
 			radiusChanged = false;
 		}
 		
-		// Fires once per activation; enteredScreen is never cleared here, so a reused fly only
-		// plays its entry sound the first time.
+		// Fires once per activation; Initialize clears enteredScreen, so a reused fly plays its
+		// entry sound again.
 		if (!this.enteredScreen && MathHelper.IsVectorInArea(this.transform.position, this.screenArea)) {
 			this.enteredScreen = true;
 			if (this.audio.clip != null) {
@@ -181,8 +183,8 @@ public class FlyBehaviour : GenericGameBehaviour {
 	}
 
 	/// <summary>
-	/// Runs for the object's lifetime and polls every 0.1 s while not in loop mode, because mode
-	/// can change on each Initialize.
+	/// Runs while the fly is active (Start and Activate start it) and polls every 0.1 s while not
+	/// in loop mode, because mode can change on each Initialize.
 	/// </summary>
 	protected virtual IEnumerator LoopUpdate() {
 		while (true) {
@@ -342,6 +344,10 @@ public class FlyBehaviour : GenericGameBehaviour {
 		this.gameObject.SetActiveRecursively(true);
 		this.Initialize();
 		this.audio.Play();
+		// Deactivating stopped the loop timer; a fly that has not started yet gets it from Start.
+		if (started) {
+			StartCoroutine(LoopUpdate());
+		}
 	}
 
 	public override void Deactivate() {

@@ -8,6 +8,7 @@ using System.Collections;
 public class MoleBehaviour : GenericGameBehaviour 
 {
 	private Vector3 originalSize;
+	private float originalPitch;
 	
 	public AudioClip onAppearSound;
 	public AudioClip onHitSound;
@@ -49,6 +50,7 @@ public class MoleBehaviour : GenericGameBehaviour
 		
 		// Grow and shrink scale relative to this size, so it must be read before any resizing.
 		originalSize = flyTransform.localScale;
+		originalPitch = audio.pitch;
 		
 		// One death effect is made per target and reused, so tapping never creates a new particle
 		// object.
@@ -76,9 +78,8 @@ public class MoleBehaviour : GenericGameBehaviour
 			StartCoroutine(SpawnBubbles());
 			StartCoroutine(UpdateSize());
 
-			// Nudges pitch by up to 0.1 each activation; this adds up across reuses because it is
-			// never reset.
-			audio.pitch += Random.Range(-0.1f,0.1f);
+			// Nudges pitch by up to 0.1 from the prefab's pitch each activation.
+			audio.pitch = originalPitch + Random.Range(-0.1f,0.1f);
 		}
 	}
 	

@@ -59,22 +59,30 @@ public class FlyTests
 		});
 		Host.Run(1.2f);
 		FlyBehaviour[] flies = Flies();
-		var paths = flies.Select(f => new System.Collections.Generic.List<Vector3> { f.transform.position }).ToArray();
-		for (int frame = 0; frame < 60; frame++)
+		System.Action<FlyBehaviour[]> fly = some =>
 		{
-			Host.Step();
-			for (int i = 0; i < flies.Length; i++) if (flies[i].gameObject.active) paths[i].Add(flies[i].transform.position);
-		}
-		Assert.Equal(new[] { FlyBehaviour.Mode.sineWave, FlyBehaviour.Mode.loop, FlyBehaviour.Mode.curve }, flies.Select(f => f.mode).Distinct().OrderBy(m => m));
-		for (int i = 0; i < flies.Length; i++)
-		{
-			// Only a looping fly turns back against its way.
-			var p = paths[i];
-			Assert.Equal(flies[i].mode == FlyBehaviour.Mode.loop, Enumerable.Range(1, p.Count - 1).Any(k => Vector3.Dot(p[k] - p[k - 1], p.Last() - p[0]) < 0));
-			Assert.Equal(flies[i].transform.position + flies[i].shadowOffset, flies[i].shadowTransform.position);
-		}
+			var paths = some.Select(f => new System.Collections.Generic.List<Vector3> { f.transform.position }).ToArray();
+			for (int frame = 0; frame < 60; frame++)
+			{
+				Host.Step();
+				for (int i = 0; i < some.Length; i++) if (some[i].gameObject.active) paths[i].Add(some[i].transform.position);
+			}
+			Assert.Equal(new[] { FlyBehaviour.Mode.sineWave, FlyBehaviour.Mode.loop, FlyBehaviour.Mode.curve }, some.Select(f => f.mode).Distinct().OrderBy(m => m));
+			for (int i = 0; i < some.Length; i++)
+			{
+				// Only a looping fly turns back against its way.
+				var p = paths[i];
+				Assert.Equal(some[i].mode == FlyBehaviour.Mode.loop, Enumerable.Range(1, p.Count - 1).Any(k => Vector3.Dot(p[k] - p[k - 1], p.Last() - p[0]) < 0));
+				Assert.Equal(some[i].transform.position + some[i].shadowOffset, some[i].shadowTransform.position);
+			}
+		};
+		fly(flies);
 		Host.Run(1.5f);
-		Assert.All(flies.Where(f => f.mode != FlyBehaviour.Mode.loop), f => Assert.False(f.gameObject.active));
+		FlyBehaviour[] pooled = flies.Where(f => f.mode != FlyBehaviour.Mode.loop).ToArray();
+		Assert.All(pooled, f => Assert.False(f.gameObject.active));
+		// Taken again from the pool, as a pool would: placed at the edge and activated; they fly their new modes.
+		foreach (FlyBehaviour f in pooled) { f.transform.position = new Vector3(0, 0, -8); f.Activate(); }
+		fly(pooled);
 		Assert.Empty(Host.errors);
 	}
 
