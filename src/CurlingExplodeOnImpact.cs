@@ -8,6 +8,7 @@ public class CurlingExplodeOnImpact : MonoBehaviour {
 	public Transform explosionEffect;
 	public float radius = 200.0F;
 	public float power = 1000.0F;
+	private bool exploded;
 	
 	// Use this for initialization
 	void Start () {
@@ -34,6 +35,10 @@ public class CurlingExplodeOnImpact : MonoBehaviour {
 	}
 	
 	void Explode () {
+		// Destroy is deferred, so a second contact in the same step must not blow it up again.
+		if (exploded)
+			return;
+		exploded = true;
 		var center = transform.position;
 		Collider[] colliders = Physics.OverlapSphere (center, radius);
 		foreach (Collider hit in colliders) {

@@ -131,7 +131,7 @@ public class GolfBallControllerBehaviour : GenericGameBehaviour
 
 		// The ball shrinks as it drops below its start height; e.g. 0.5 below with
 		// distanceForMinSize 1 gives halfway between maxSize and minSize.
-		var distance = Mathf.Clamp01((startingPoint.y - transform.position.y) * distanceForMinSize);
+		var distance = Mathf.Clamp01((startingPoint.y - transform.position.y) / distanceForMinSize);
 		var vector = Vector3.Lerp(maxSize, minSize, distance);
 		vector.Scale(originalSize);
 		transform.localScale = vector;

@@ -38,8 +38,9 @@ public class GolfBallHitParticle : MonoBehaviour
 	{
 		animatedTexture.Reset();
 		
-		// Calling this again while a run is active starts a second coroutine, and both write to
+		// Calling this again while a run is active stops it, so only the new run writes to
 		// transparency.
+		StopAllCoroutines();
 		StartCoroutine(EffectCo());
 	}
 	

@@ -266,15 +266,16 @@ public class MultiplayerGrid : MonoBehaviour
 		// If the ball has reached the vertical wall, reset the board and ball and give a point
 		if(Mathf.Abs(direction.x) == 1)
 		{
-			// A block pushed sideways while in column 1 or width-2 scores for the player on the
-			// opposite side and resets the grid after one second.
-			if(block.x == 1)
+			// A block pushed from column 1 toward the left wall, or from column width-2 toward the
+			// right wall, scores for the player on the opposite side and resets the grid after one
+			// second.
+			if(block.x == 1 && direction.x == -1)
 			{
 				ESUtilities.GetObjectOfType<ScoreManager>().AddScore(1,1);
 				BlinkRow(block.y,true);
 				ResetGrid(1f);
 			}
-			if(block.x == width-2)
+			if(block.x == width-2 && direction.x == 1)
 			{
 				ESUtilities.GetObjectOfType<ScoreManager>().AddScore(1,0);
 				BlinkRow(block.y,false);

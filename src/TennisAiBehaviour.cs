@@ -63,8 +63,10 @@ public class TennisAiBehaviour : MonoBehaviour
 
 		if (!targetFound)
 		{
-			// Set before branching so only one serve or prediction is started per reset.
+			// Set before branching so only one serve or prediction is started per reset; the
+			// prediction ResetBehaviour started is stopped for it.
 			targetFound = true;
+			StopCoroutine("DetermineTarget");
 
 			// Ball hasn't been served yet, and ball is in our area
 			if (!tennisBall.served && MathHelper.IsVectorInArea(tennisBall.transform.position, this.playArea))

@@ -205,12 +205,14 @@ public class TennisBallBehaviour : GenericGameBehaviour
 				// Check whether we within the directional boundaries. Otherwise clamp the angle to make sure it's not traveling backwards
 				Vector3 tempDir = direction + (playerDir / reflectionAngleMultiplier);
 				float angle = Mathf.Atan2(tempDir.x, tempDir.z) * Mathf.Rad2Deg;
-				float clampedAngle = MathHelper.ClampAngleDegrees(angle, reflectionAngleMin, reflectionAngleMax);
+				// The allowed angle arc is turned by 180° for the flipped player, as below.
+				float arcTurn = tennisRacket.flippedDirection ? 180.0f : 0.0f;
+				float clampedAngle = MathHelper.ClampAngleDegrees(angle, reflectionAngleMin + arcTurn, reflectionAngleMax + arcTurn);
 
 				// Direction was just normalized, so this only triggers for a zero racket swing.
 				if (direction.magnitude < this.smashThreshold)
 				{
-					clampedAngle = -90.0f;
+					clampedAngle = -90.0f + arcTurn;
 				}
 
 				direction = MathHelper.VectorFromAngle(clampedAngle * Mathf.Deg2Rad);
@@ -321,11 +323,12 @@ public class TennisBallBehaviour : GenericGameBehaviour
 	}
 
 	/// <summary>
-	/// Puts the ball back to its unserved state with base speed. Direction and position are left as
-	/// they are.
+	/// Puts the ball back to its unserved state, at rest until served and then from base speed.
+	/// Direction and position are left as they are.
 	/// </summary>
 	public void Reset()
 	{
+		velocity = 0.0f;
 		velocityTimer = 0.0f;
 		smashVelocity = 0.0f;
 		served = false;

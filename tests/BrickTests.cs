@@ -152,6 +152,12 @@ public class BrickTests
 		Assert.False(grid.GetBlockAt(12, 7));
 		Assert.Same(top, grid.GetBlockAt(12, 6));
 
+		grid.CreateBlockAt(1, 4);
+		grid.CreateBlockAt(12, 4);
+		grid.GetBlockAt(1, 4).HandleHit(Vector3.right);
+		grid.GetBlockAt(12, 4).HandleHit(Vector3.left);
+		Assert.Equal(new[] { 0f, 0f }, new[] { score.GetScore(0), score.GetScore(1) });
+
 		grid.CreateBlockAt(0, 3);
 		grid.CreateBlockAt(1, 3);
 		grid.CreateBlockAt(2, 3);

@@ -185,4 +185,21 @@ public class TennisTests
 		Assert.Equal(0, Scores().GetWinningPlayerID());
 		Assert.Empty(Host.errors);
 	}
+
+	[Fact]
+	public void InFreePlayTheFlippedRacketStillSendsTheBallToTheOtherSide()
+	{
+		Level(new Vector3(-3, 0, 0), 0, 5, true);
+		Host.platform = RuntimePlatform.Android;
+		TennisBallBehaviour ball = Ball();
+		ball.freePlay = true;
+		Host.touches.Add(new Touch { fingerId = 1, position = Scene.OnScreen(ball.transform.position) });
+		Host.Step(2);
+		CurlingTests.Near(new Vector3(1, 0, 0), ball.direction);
+		Host.touches.Clear();
+		Host.Step();
+		Swing(new Vector3(0.3f, 0, 0.15f), true);
+		Assert.True(ball.direction.x > 0.99f);
+		Assert.Empty(Host.errors);
+	}
 }
