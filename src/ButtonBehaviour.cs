@@ -62,10 +62,9 @@ public class ButtonBehaviour : MonoBehaviour
 			Debug.LogError("The 'Button Up' needs a renderer!");
 		
 		if(!buttonDown.renderer)
-		{
 			Debug.LogError("The 'Button Down' needs a renderer!");
+		else
 			buttonDown.renderer.enabled = false;
-		}
 		
 		// Created last in Awake, so RegisterActivateCallback from another Awake may run before
 		// this and hit a null list.
@@ -94,12 +93,12 @@ public class ButtonBehaviour : MonoBehaviour
 				{
 					if(clicked && !buttonReleasedHandled)
 					{
-						clicked = false;
 						OnButtonUp();
 						// Activation only follows a press that began inside the bounds and was
 						// released inside without leaving.
 						OnButtonActivate();
 					}
+					clicked = false;
 				}
 			}
 			else
@@ -214,15 +213,15 @@ public class ButtonBehaviour : MonoBehaviour
 	//visibility
 	public void SetVisible(bool visible)
 	{
-		// Only toggles on change. Every MeshRenderer in children is switched, including both up
-		// and down visuals.
+		// Only toggles on change. Every MeshRenderer in children is switched, but the down visual
+		// is only ever hidden here.
 		if(this.visible != visible)
 		{
 			MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
 			
 			foreach(MeshRenderer r in renderers)
 			{
-				r.enabled = visible;
+				r.enabled = visible && r != buttonDown.renderer;
 			}
 			
 			this.visible = visible;

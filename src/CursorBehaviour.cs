@@ -212,9 +212,9 @@ public class CursorBehaviour : MonoBehaviour
 			
 			// Wraps the ring index. With 16 cached effects, the 17th swat reuses slot 0, cutting
 			// short whatever that effect was doing.
-			if(swatEffectIndex >= numberOfSwatEffectsToCache)
+			if(swatEffectIndex >= cachedSwatEffects.Length)
 			{
-				swatEffectIndex -= numberOfSwatEffectsToCache;
+				swatEffectIndex -= cachedSwatEffects.Length;
 			}
 		}
 	}

@@ -248,8 +248,8 @@ public class GenericGameBehaviour : MonoBehaviour
 			
 		}
 		
-		// Runs even when no GameController was found earlier, in which case this call throws.
-		if(gameController.IsGameOver(true))
+		// Skipped when no GameController was found earlier.
+		if(gameController && gameController.IsGameOver(true))
 		{
 			OnGameOver();
 		}
@@ -358,7 +358,8 @@ public class GenericGameBehaviour : MonoBehaviour
 		if(!behaviourActive)
 			return;
 		
-		cursor.RemoveFromSelection(this);
+		if(cursor)
+			cursor.RemoveFromSelection(this);
 	}
 	
 	//Deselect when it is disabled (can happen when the game is unloaded)

@@ -18,9 +18,9 @@ public class HSVConverter
 	        return;
 	    }
 	
-	    // Splits the hue wheel into six 60 degree sectors. For example, 90 degrees gives sector 1
-	    // with fraction 0.5.
-	    hue /= 60.0f;
+	    // Splits the hue wheel into six 60 degree sectors, 360 degrees being 0 again. For example,
+	    // 90 degrees gives sector 1 with fraction 0.5.
+	    hue = ( hue % 360.0f ) / 60.0f;
 	
 	    int hueIndex = (int) Mathf.Floor( hue );
 	    float fractionalHue = hue - hueIndex;
@@ -68,7 +68,6 @@ public class HSVConverter
 	
 	        // ( 1, p, q )
 	        case 5:
-	        // Hue 360 or more falls through to sector 5 instead of wrapping.
 	        default:
 	            	rgb.r = value;
 		            rgb.g = p;

@@ -251,9 +251,9 @@ public class IngameMenu : MonoBehaviour {
 			highscoreLabel.text = scoreText;
 			highscoreScoresLabel.text = scoreScoreText;
 
-			// the lowest score
+			// the weakest score, the highest one when lower scores are better
 			int lowestScore = 0;
-			// get the lowest score
+			// get the weakest score
 			if (highScores.Length > 0) {
 				// After sorting, the last entry is the weakest one shown, which a new score must
 				// beat.
@@ -265,7 +265,7 @@ public class IngameMenu : MonoBehaviour {
 				// Runs once per game over: highScoreSubmitted is set here as soon as entry opens,
 				// so the check never repeats even before the name is confirmed. A list with free
 				// slots accepts any score.
-				if (gameController.GetScore() > lowestScore || highScores.Length < highScoreManager.maxNumberOfScores) {
+				if ((highscoreHighestTop ? gameController.GetScore() > lowestScore : gameController.GetScore() < lowestScore) || highScores.Length < highScoreManager.maxNumberOfScores) {
 					showHighscoreEntry = true;
 					highScoreSubmitted = true;
 					StartCoroutine(showScoreSelector());
@@ -430,6 +430,7 @@ public class IngameMenu : MonoBehaviour {
 		}
 		swatIconTexture.renderer.enabled = false;
 		overlayTexture.renderer.material.color = overlayStartingColor;
+		swatIconTexture.renderer.material.color = swatIconStartingColor;
 		gameOverText.gameObject.renderer.material.color = textStartingColor;
 	}
 }

@@ -47,6 +47,7 @@ public class IngameMenuTests
 		Assert.False(!game.gameStarted || menu.gameStartedText.enabled || menu.swatIconTexture.renderer.enabled || menu.overlayTexture.renderer.enabled);
 		Host.Click(MenuButton);
 		Assert.True(game.IsPaused() && Time.timeScale == 0 && menu.pauseRoot.gameObject.active && menu.gamePausedText.enabled && menu.overlayTexture.renderer.enabled);
+		Assert.False(menu.quitConfirmButton.buttonDown.renderer.enabled);
 		Scene.ClickAt(menu.quitDenyButton.transform.position);
 		Assert.False(game.IsPaused() || Time.timeScale == 0 || menu.pauseRoot.gameObject.active || menu.gamePausedText.enabled || menu.overlayTexture.renderer.enabled);
 		menu.ShowPowerUp(0.5f);
@@ -66,6 +67,7 @@ public class IngameMenuTests
 		Assert.Equal("BAA", PlayerPrefs.GetString("PlayerNameID"));
 		Assert.Equal(new[] { "1) - BAA\n", "42\n" }, new[] { menu.highscoreLabel.text, menu.highscoreScoresLabel.text });
 		Assert.True(menu.restartButton.visible && !menu.newHighscoreText.enabled);
+		Assert.True(menu.restartButton.buttonUp.renderer.enabled && !menu.restartButton.buttonDown.renderer.enabled);
 		Scene.ClickAt(menu.restartButton.transform.position);
 		Host.Run(0.4f);
 		Assert.True(Application.loadedLevelName == "Game" && Scene.Find<GameController>() != game && Time.timeScale == 1);
@@ -101,6 +103,26 @@ public class IngameMenuTests
 		Press(KeyCode.Escape);
 		Host.Run(0.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void WhenLowerScoresAreBetterALowScoreTakesTheWorstPlace()
+	{
+		IngameMenu menu = Game(() =>
+		{
+			HighScoreManager scores = Scene.Make("Scores").AddComponent<HighScoreManager>();
+			scores.highestTop = false;
+			for (int i = 1; i <= 10; i++) scores.AddHighScore(new HighScoreEntry { gameName = "Game", playerName = "P" + i, score = i * 10 });
+		});
+		menu.highscoreHighestTop = false;
+		Scene.Find<ScoreManager>().AddScore(5);
+		Host.Click(Middle);
+		Host.Run(1.2f);
+		Assert.True(menu.newHighscoreText.enabled && menu.confirmButton.visible);
+		Scene.ClickAt(menu.confirmButton.transform.position);
+		Assert.StartsWith("5\n10\n", menu.highscoreScoresLabel.text);
+		Assert.EndsWith("90\n", menu.highscoreScoresLabel.text);
 		Assert.Empty(Host.errors);
 	}
 

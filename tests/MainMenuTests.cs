@@ -71,6 +71,8 @@ public class MainMenuTests
 	{
 		Levels();
 		Transform next = At("Next");
+		AudioSource sounds = Scene.Find<AudioController>().audioAudioSource;
+		next.GetComponent<ButtonBehaviour>().onButtonUpSound = new AudioClip("Up", 0.1f);
 		Host.mousePosition = Scene.OnScreen(next.position + Vector3.one * (corner * 0.5f)) + new Vector3(1, 1, 0) * (corner * outside);
 		Host.mouseButtons[0] = true;
 		Host.Step();
@@ -81,6 +83,10 @@ public class MainMenuTests
 		Host.Run(0.6f);
 		Assert.Equal(moves, next.position.z > 3);
 		Assert.True(next.Find("Up").renderer.enabled && !next.Find("Down").renderer.enabled);
+		sounds.lastPlayed = null;
+		Host.mousePosition = Vector3.zero;
+		Host.Step();
+		Assert.Null(sounds.lastPlayed);
 		Assert.Empty(Host.errors);
 	}
 
