@@ -35,6 +35,14 @@ public class CityBombBehaviour : GenericGameBehaviour
 
 	protected int health;
 
+	// Kept once, since Deactivate can stop Appear before the bomb has grown to full size.
+	private Vector3 originalScale;
+
+	private void Awake()
+	{
+		originalScale = childTransform.localScale;
+	}
+
 	// Use this for initialization
 	public override void Start ()
 	{
@@ -65,7 +73,6 @@ public class CityBombBehaviour : GenericGameBehaviour
 	
 	private IEnumerator Appear()
 	{
-		var originalScale = childTransform.localScale;
 		// The bomb starts invisible and grows to full size over timeToAppear.
 		childTransform.localScale = Vector3.zero;
 		

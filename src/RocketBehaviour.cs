@@ -14,6 +14,7 @@ public class RocketBehaviour : GenericGameBehaviour
 	protected Transform gameplayArea;
 	protected AnimatedTexture[] textures;
 	protected int health;
+	protected float startPitch;
 
 	public float velocityBeginGame = 2.0f;
 	public float velocityEndGame = 8.0f;
@@ -53,6 +54,7 @@ public class RocketBehaviour : GenericGameBehaviour
 
 		onDeathParticleInstance = Instantiate(onDeathParticle, transform.position, transform.rotation) as FlyDeathParticleBehaviour;
 
+		startPitch = audio.pitch;
 		Initialize();
 	}
 
@@ -83,9 +85,8 @@ public class RocketBehaviour : GenericGameBehaviour
 			//Lerp between the starting and target velocity
 			velocity = Mathf.Lerp(velocityBeginGame, velocityEndGame, GetGameProgress());
 
-			// Pitch is added to and never reset, so repeated reuse from the cache makes it drift
-			// randomly.
-			audio.pitch += Random.Range(-pitchRandomisation, pitchRandomisation);
+			// Each use varies the pitch around the one it started with.
+			audio.pitch = startPitch + Random.Range(-pitchRandomisation, pitchRandomisation);
 
 			textures = childTransform.GetComponentsInChildren<AnimatedTexture>();
 
@@ -176,7 +177,7 @@ public class RocketBehaviour : GenericGameBehaviour
 			ESUtilities.GetObjectOfType<AudioController>(false).PlaySound(onEnterScreenSound, onEnterScreenVolume);
 		}
 
-		if (gameController.IsGameOver( false ))
+		if (gameController && gameController.IsGameOver( false ))
 		{
 			audio.Stop();
 		}

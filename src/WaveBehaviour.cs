@@ -58,10 +58,11 @@ public class WaveBehaviour : MonoBehaviour
 	
 	public virtual void StartWave()
 	{
-		// Both flags are reset so a restarted wave is not reported done before it has spawned
-		// anything.
+		// The flags and the spawn count are reset so a restarted wave is not reported done before
+		// it has spawned its whole count again.
 		started = false;
 		done = false;
+		numberOfPrefabsSpawned = 0;
 		
 		// The spawn box is the transform's lossy scale centred on its position; a scale of (4,2,0)
 		// at the origin gives corners (-2,-1,0) and (2,1,0).

@@ -33,7 +33,8 @@ public class WaveSpawnerBehaviour : MonoBehaviour
 	private void Update () 
 	{
 		// Stops spawning on game over; waves that are already running keep their own coroutines.
-		if(gameController.IsGameOver(false))
+		// Without a GameController there is no game over.
+		if(gameController && gameController.IsGameOver(false))
 		{
 			StopAllCoroutines();
 		}

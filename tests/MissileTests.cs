@@ -140,8 +140,56 @@ public class MissileTests
 		Pause();
 		Host.Run(0.6f);
 		Assert.Equal(0.5f, Time.timeScale);
-		Host.Run(3);
+		Host.Run(2.1f);
+		Assert.InRange(Time.timeScale, 0.51f, 0.99f);
+		Pause();
+		Host.Step(5);
+		Assert.Equal(0f, Time.timeScale);
+		Pause();
+		Host.Run(1);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ARepeatedWaveSendsItsWholeCountAgain_AndABombRemovedWhileGrowingGrowsFullyWhenReused()
+	{
+		WaveBehaviour wave = null;
+		Start(() =>
+		{
+			MissileLevel.Build();
+			GenericGameBehaviour bomb = Find<CityBombSpawner>().prefab.GetComponent<CityBombBehaviour>();
+			Find<WaveSpawnerCache>().prefabsToCache = new[] { bomb };
+			WaveSpawnerBehaviour spawner = Find<WaveSpawnerBehaviour>();
+			wave = spawner.waves[0];
+			wave.prefabsToSpawn = new[] { bomb };
+			spawner.waves = new[] { wave };
+		});
+		int removed = 0;
+		for (int i = 0; i < 240 && removed < 4; i++)
+		{
+			Host.Step();
+			foreach (CityBombBehaviour bomb in Active<CityBombBehaviour>()) { Scene.ClickAt(bomb.transform.position); removed++; }
+			Assert.False(wave.done && removed % 2 == 1, "a wave of two bombs done after one");
+		}
+		Assert.Equal(4, removed);
+		CityBombBehaviour reused = null;
+		Assert.True(StepUntil(() => (reused = Active<CityBombBehaviour>().FirstOrDefault()) != null, 1));
+		Host.Run(0.6f);
+		Assert.Equal(Vector3.one, reused.childTransform.localScale);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void WithoutAGameControllerTheWavesStartAtOnceAndHitACity()
+	{
+		Start(() =>
+		{
+			MissileLevel.Build();
+			UnityEngine.Object.DestroyImmediate(Find<MissleDefenderGame>().gameObject);
+			UnityEngine.Object.DestroyImmediate(Find<IngameMenu>().gameObject);
+		});
+		Assert.True(StepUntil(() => Cities().Any(c => c.health < 3), 8));
 		Assert.Empty(Host.errors);
 	}
 
