@@ -205,7 +205,7 @@ public class TennisBallBehaviour : GenericGameBehaviour
 				// Check whether we within the directional boundaries. Otherwise clamp the angle to make sure it's not traveling backwards
 				Vector3 tempDir = direction + (playerDir / reflectionAngleMultiplier);
 				float angle = Mathf.Atan2(tempDir.x, tempDir.z) * Mathf.Rad2Deg;
-				// The allowed angle arc is turned by 180° for the flipped player, as below.
+				// For the flipped player the allowed arc, and the zero-swing angle below, turn by 180°.
 				float arcTurn = tennisRacket.flippedDirection ? 180.0f : 0.0f;
 				float clampedAngle = MathHelper.ClampAngleDegrees(angle, reflectionAngleMin + arcTurn, reflectionAngleMax + arcTurn);
 

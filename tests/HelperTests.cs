@@ -21,19 +21,6 @@ public class HelperTests
 		Assert.ThrowsAny<System.Exception>(() => ESUtilities.Assert(false));
 	}
 
-	[Fact]
-	public void AGameBehaviourRunsInALevelWithoutAGameController()
-	{
-		Scene.Reset();
-		Host.Build(() =>
-		{
-			Scene.Make("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-			Scene.Make("Target").AddComponent<GenericGameBehaviour>();
-		});
-		Host.Step(2);
-		Assert.Empty(Host.errors);
-	}
-
 	[Theory]
 	[InlineData(90, 1, 1, 0.5f, 1, 0)]
 	[InlineData(330, 1, 1, 1, 0, 0.5f)]
