@@ -14,7 +14,7 @@ public class RocketBehaviour : GenericGameBehaviour
 	protected Transform gameplayArea;
 	protected AnimatedTexture[] textures;
 	protected int health;
-	protected float startPitch;
+	protected float originalPitch;
 
 	public float velocityBeginGame = 2.0f;
 	public float velocityEndGame = 8.0f;
@@ -54,7 +54,7 @@ public class RocketBehaviour : GenericGameBehaviour
 
 		onDeathParticleInstance = Instantiate(onDeathParticle, transform.position, transform.rotation) as FlyDeathParticleBehaviour;
 
-		startPitch = audio.pitch;
+		originalPitch = audio.pitch;
 		Initialize();
 	}
 
@@ -86,7 +86,7 @@ public class RocketBehaviour : GenericGameBehaviour
 			velocity = Mathf.Lerp(velocityBeginGame, velocityEndGame, GetGameProgress());
 
 			// Each use varies the pitch around the one it started with.
-			audio.pitch = startPitch + Random.Range(-pitchRandomisation, pitchRandomisation);
+			audio.pitch = originalPitch + Random.Range(-pitchRandomisation, pitchRandomisation);
 
 			textures = childTransform.GetComponentsInChildren<AnimatedTexture>();
 

@@ -25,12 +25,11 @@ static class Menus
 		return game;
 	}
 
-	/// <summary>A shown button, its down visual hidden, as menus place them.</summary>
+	/// <summary>A shown button, as menus place them.</summary>
 	public static T Button<T>(string name, Transform parent, Vector3 position) where T : ButtonBehaviour
 	{
 		T button = Scene.Button<T>(name, parent, position);
 		button.visible = true;
-		button.buttonDown.renderer.enabled = false;
 		return button;
 	}
 
